@@ -1,0 +1,21 @@
+using Galvitix.Core.Providers.Dreamstime;
+using Galvitix.Core.Providers.Fotolia;
+using Galvitix.Core.Providers.IStockPhoto;
+using Galvitix.Core.Providers.Shutterstock;
+
+namespace Galvitix.Core.Providers.AllCommercial
+{
+    /// <summary>
+    /// Search options for a all commercial provider
+    /// </summary>
+    public class AllCommercialProviderSearchOptions
+    {
+        /// <summary>
+        /// Default ctor
+        /// </summary>
+        public AllCommercialProviderSearchOptions()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using Galvitix.Core.Pictures;
+using Galvitix.Core.Logging;
+using Galvitix.Core.Utility;
+
+namespace Galvitix.Core.Providers.Facebook
+{
+	/// <summary>
+	/// Has no members and implements no interface.
+	/// </summary>
+	class FacebookProvider
+	{
+	}
+}

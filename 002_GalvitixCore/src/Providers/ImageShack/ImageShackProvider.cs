@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using Galvitix.Core.Logging;
+using Galvitix.Core.Pictures;
+using Galvitix.Core.Providers.ImageShack.Impl;
+
+namespace Galvitix.Core.Providers.ImageShack
+{
+    internal class ImageShackProvider : IProvider
+    {
+        private readonly ProviderType ms_providerType = new ProviderType(typeof(ImageShackProvider));
+        
+        /// <summary>
+        /// Maps one ImageShack result page to pictures with a thumbnail and an original size.
+        /// </summary>
+        public List<Picture> Search(ProviderSearchOptions searchOptions, out int totalResultsCount, out bool noResultsMeansEnd)
+        {
+            noResultsMeansEnd = true;
+
+            // Pages hold 49 results, so start index 98 gives page 2.
+            int page = searchOptions.StartIndex / 49;
+            
+            ImageShackApiSearchOptions apiSearchOptions = new ImageShackApiSearchOptions();
+            apiSearchOptions.StartIndex = searchOptions.StartIndex;
+            apiSearchOptions.Count = searchOptions.Count;
+            apiSearchOptions.Query = searchOptions.Query;
+            apiSearchOptions.Page = page;
+
+            ImageShackApi imageShackApi = new ImageShackApi();
+            ImageShackImagesSearchResult imageShackImagesSearchResult = imageShackApi.Search(apiSearchOptions);
+
+            // Unlike a normal empty page, a failed call returns null instead of an empty list.
+            if (imageShackImagesSearchResult == null)
+            {
+                if (Log.Error())
+                {
+                    Log.Error("Got null results in ImageShack provider");
+                }
+
+                totalResultsCount = 0;
+                return null;
+            }
+
+            List<Picture> result = new List<Picture>();
+
+            foreach (ImageShackImage imageShackImage in imageShackImagesSearchResult.Images)
+            {
+                if (imageShackImage != null)
+                {
+                    Picture picture = new Picture(imageShackImage.Url, imageShackImage.Title, ms_providerType);
+                    picture.Sizes.Add(Size.Thumbnail, imageShackImage.ThumbnailUrl);
+                    picture.Sizes.Add(Size.Original, imageShackImage.Url, imageShackImage.Width, imageShackImage.Height);
+                    // The original is used as preview because no intermediate size is known.
+                    picture.PreviewSize = Size.Original;
+                    result.Add(picture);
+                }
+            }
+            
+            // -1 signals that the total number of matches is unknown.
+            totalResultsCount = -1;
+
+            return result;
+        }
+    }
+}

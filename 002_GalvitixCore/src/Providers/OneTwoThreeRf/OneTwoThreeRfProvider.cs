@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+
+using Galvitix.Core.Pictures;
+using Galvitix.Core.Providers.OneTwoThreeRf.Impl;
+using Galvitix.Core.Search;
+using Galvitix.Core.Settings;
+using Galvitix.Core.Logging;
+using Galvitix.Core.Utils;
+
+namespace Galvitix.Core.Providers.OneTwoThreeRf
+{
+	internal class OneTwoThreeRfProvider : IProvider
+	{
+		private const string API_KEY = "YOUR_API_KEY";
+		private const string AFFILIATE_CODE = "YOUR_AFFILIATE_CODE";
+
+		public List<Picture> Search(ProviderSearchOptions searchOptions, out int totalResultsCount, out bool noResultsMeansEnd)
+		{
+			noResultsMeansEnd = true;
+
+			OneTwoThreeRfSearchOptions oneTwoThreeRfSearchOptions = searchOptions as OneTwoThreeRfSearchOptions;
+			if (oneTwoThreeRfSearchOptions == null)
+			{
+				if (Log.Error()) Log.Error("Got wrong search options for OneTwoThreeRf provider");
+				totalResultsCount = 0;
+				return null;
+			}
+			PageDetails pageDetails = searchOptions.ToPageDetails(ms_providerType.MaxResultsPerSearch);
+
+			OneTwoThreeRfApiSearchOptions apiSearchOptions = oneTwoThreeRfSearchOptions.ToOneTwoThreeRfApiSearchOptions();
+			apiSearchOptions.Page = pageDetails.PageNumber + 1;
+			apiSearchOptions.PerPage = pageDetails.Count;
+
+			OneTwoThreeRfApi oneTwoThreeRfApi = new OneTwoThreeRfApi(API_KEY, AFFILIATE_CODE);
+			OneTwoThreeRfSearchResult apiResult = oneTwoThreeRfApi.Search(apiSearchOptions);
+
+			List<Picture> results = new List<Picture>();
+			foreach (OneTwoThreeRfImage apiImage in apiResult.Images)
+			{
+				if (apiImage == null) continue;
+				results.Add(new OneTwoThreeRfPicture(apiImage.Id, apiImage.AffiliateUrl, apiImage.Description));
+
+				results[results.Count - 1].Sizes.Add(Size.Thumbnail, apiImage.ThumbnailUrl);
+				results[results.Count - 1].Sizes.Add(Size.Small, apiImage.CompUrl);
+				results[results.Count - 1].PreviewSize = Size.Small;
+				results[results.Count - 1].DisplayUrl = apiImage.Url;
+			}
+
+			totalResultsCount = apiResult.TotalResults;
+
+			return results;
+		}
+
+		private readonly ProviderType ms_providerType = new ProviderType(typeof(OneTwoThreeRfProvider));
+	}
+}

@@ -1,0 +1,9 @@
+namespace Galvitix.Core.Providers.iStock
+{
+    /// <summary>
+    /// iStock provider.
+    /// </summary>
+    internal class iStockProvider
+    {
+    }
+}
