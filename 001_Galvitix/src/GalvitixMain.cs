@@ -19,6 +19,7 @@ namespace Galvitix
 		const string BOOTSTRAPPER_GUID = "80cfd3b9-54a1-48f7-a181-91894c2bf599";
 		const string SHADOWLAUNCHER_GUID = "e19a9d72-bf77-491d-9972-2d9fc1b12bfa";
 		const string GALVITIX_GUID = "b8927221-6184-498e-8d1a-83231ef47ecb";
+		const string STYLES_URI = "/Dalmevo.Core;component/client/resources/styles.xaml";
 
 		#endregion
 
@@ -168,6 +169,8 @@ namespace Galvitix
 					// The application keeps running until Shutdown is called explicitly, as done
 					// on controller exit or startup failure.
 					m_application = new Application { ShutdownMode = ShutdownMode.OnExplicitShutdown };
+					// The core's controls look their styles up in the application's resources.
+					m_application.Resources.MergedDictionaries.Add((ResourceDictionary)Application.LoadComponent(new Uri(STYLES_URI, UriKind.Relative)));
 					m_application.Startup += Application_Startup;
 					m_application.SessionEnding += Application_SessionEnding;
 					m_application.DispatcherUnhandledException += Application_DispatcherUnhandledException;

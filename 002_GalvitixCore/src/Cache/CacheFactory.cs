@@ -16,7 +16,10 @@ namespace Galvitix.Core.Cache
         {
             switch (type)
             {
+                // Full-size pictures share the preview cache, which is also where PictureSize
+                // reports their finished downloads.
                 case CacheType.Preview:
+                case CacheType.Original:
                     return m_previewCacheManager;
                 case CacheType.Thumbnail:
                     return m_thumbnailCacheManager;

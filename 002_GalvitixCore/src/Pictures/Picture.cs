@@ -1,9 +1,7 @@
-using Galvitix.Core.Client.Favorites;
 using Galvitix.Core.Favorites;
 using Galvitix.Core.Lightbox;
 using Galvitix.Core.Logging;
 using Galvitix.Core.Providers;
-using Galvitix.Core.Providers.Fotoliailus;
 using Galvitix.Core.Providers.Local;
 using Galvitix.Core.Serialization;
 using Galvitix.Core.Settings;

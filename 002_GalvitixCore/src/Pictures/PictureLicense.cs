@@ -1,4 +1,3 @@
-using Galvitix.Core.Http;
 using Galvitix.Core.Logging;
 using Galvitix.Core.Utils;
 using Galvitix.Core.Providers;

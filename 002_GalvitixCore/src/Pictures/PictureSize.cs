@@ -12,7 +12,7 @@ namespace Galvitix.Core.Pictures
     
     /// <summary>
     /// Picture size record that resolves missing file name, dimensions and file size lazily, and
-    /// downloads itself into the original or preview cache.
+    /// downloads itself into the original, thumbnail or preview cache.
     /// </summary>
     [XmlInclude(typeof(Thumbnail))]
     public class PictureSize
@@ -59,7 +59,7 @@ namespace Galvitix.Core.Pictures
             FileSizeKb = fileSizeKb;
             // Fixed at construction, so changing Size later does not move the picture to the other
             // cache.
-            m_cacheType = (Size == Size.Original ? CacheType.Original : CacheType.Preview);
+            m_cacheType = (Size == Size.Original ? CacheType.Original : (Size == Size.Thumbnail ? CacheType.Thumbnail : CacheType.Preview));
         }
 
         public string Url { get; set; }
@@ -428,9 +428,8 @@ namespace Galvitix.Core.Pictures
                     Log.Debug("Finished downloading image from: {0}", Url);
                 }
 
-                // Completion is always reported to the preview cache, even when m_cacheType is
-                // Original.
-                m_localUrl = CacheFactory.GetInstance(CacheType.Preview).ImageFinishedDownloading(Url, true);
+                // Completion is reported to the cache the download was inserted into.
+                m_localUrl = CacheFactory.GetInstance(m_cacheType).ImageFinishedDownloading(Url, true);
 
                 if (!StringUtil.IsNullOrBlank(m_localUrl))
                 {
@@ -470,7 +469,7 @@ namespace Galvitix.Core.Pictures
                 {
                     // Image.FromFile locks the file until disposal, hence the using block; only
                     // zero dimensions are filled, set ones are kept.
-                    using (Image image = Image.FromFile(LocalUrl))
+                    using (System.Drawing.Image image = System.Drawing.Image.FromFile(LocalUrl))
                     {
                         if (m_width == 0)
                         {

@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Media.Imaging;
 
-using Galvitix.Core.Client.Resources;
 using Galvitix.Core.Logging;
 
 namespace Galvitix.Core.Providers

@@ -100,6 +100,10 @@ namespace Galvitix.Core.Providers
                 AddTypeToProviders(typeof(Photobucket.PhotobucketProvider));
                 AddTypeToProviders(typeof(Facebook.FacebookProvider));
                 AddTypeToProviders(typeof(Fotolia.FotoliaProvider));
+                AddTypeToProviders(typeof(Crestock.CrestockProvider));
+                AddTypeToProviders(typeof(Dreamstime.DreamstimeProvider));
+                AddTypeToProviders(typeof(OneTwoThreeRf.OneTwoThreeRfProvider));
+                AddTypeToProviders(typeof(ImageShack.ImageShackProvider));
 
                 if (Log.Warn())
                 {

@@ -16,7 +16,7 @@ namespace Galvitix.Core.Utils
     {
         private const string ARGUMENTS_FORMAT = "-subject:\"{0}\" -attachment:\"{1}\" ";
         private const string RESTART_ARGUMENTS_FORMAT = "-restart:\"{0}\" -pid:{1}";
-        private const string APPLICATION_FILE_NAME = "Dalmevo.exe";
+        private const string APPLICATION_FILE_NAME = "Plusimage.exe";
         private const string CRASH_REPORTER_RESOURCE_NAME = "Galvitix.Core.Resources.Dalmevo.CrashReporter.exe";
 
         #region Public methods

@@ -44,7 +44,7 @@ namespace Galvitix.Core.Utils
                                 Directory.CreateDirectory(FolderUtil.WallpapersFolder);
                             }
 
-                            Image image = Image.FromFile(filename);
+                            System.Drawing.Image image = System.Drawing.Image.FromFile(filename);
                             // Every conversion overwrites the same file, which is why calls have
                             // to be serialized.
                             filename = Path.Combine(FolderUtil.WallpapersFolder, "Wallpaper.bmp");

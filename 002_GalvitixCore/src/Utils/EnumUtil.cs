@@ -6,7 +6,7 @@ namespace Galvitix.Core.Utils {
 		private static readonly object m_lock = new object();
 		private static readonly Dictionary<Enum, string> m_enums = new Dictionary<Enum, string>();
 
-		public static string EnumToString(Enum value) {
+		public static string EnumToString(this Enum value) {
 			if (m_enums.ContainsKey(value)) return m_enums[value];
 
 			string result;

@@ -5,12 +5,9 @@ using System.ComponentModel;
 using Galvitix.Core.Logging;
 using System.Threading;
 using System.IO;
-using Galvitix.Core.Config;
 using System.Diagnostics;
 using Galvitix.Core.Client.Controls;
 using Galvitix.Core.Web.WebService;
-using Galvitix.Core.Exceptions;
-using Galvitix.Core.Compression;
 
 namespace Galvitix.Core.Web
 {
@@ -134,7 +131,7 @@ namespace Galvitix.Core.Web
 			updateFoundControl.UnmaskOtherControls();
 			updateFoundControl.Dispose();
 
-			if (res != MessageBoxResult.OK)
+			if (res != MessageBoxResult.Ok)
 			{
 				return;
 			}

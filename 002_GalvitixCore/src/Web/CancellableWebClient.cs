@@ -4,7 +4,6 @@ using System.IO;
 using System.Net;
 using System.Threading;
 using Galvitix.Core.Cache;
-using Galvitix.Core.Timers;
 using Galvitix.Core.Logging;
 
 namespace Galvitix.Core.Web

@@ -23,7 +23,7 @@ namespace Galvitix.Core.Client.Controls
             
             ResourceDictionary rd=new ResourceDictionary();
             // Loads the Aero theme so the tooltip looks the same regardless of the system theme.
-            rd.Source = new Uri("/PresentationFramework.Aero;v3.0.0.0;31bf3856ad364e35;component/themes/aero.normalcolor.xaml", UriKind.Relative);
+            rd.Source = new Uri("/PresentationFramework.Aero;v4.0.0.0;31bf3856ad364e35;component/themes/aero.normalcolor.xaml", UriKind.Relative);
             
             m_closeTimer.Elapsed += CloseTimer_Elapsed;
             m_toolTip.Resources = rd;

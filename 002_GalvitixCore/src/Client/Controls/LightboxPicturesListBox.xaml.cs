@@ -18,6 +18,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using Galvitix.Core.Client.Controls.DateControls;
+using Image = System.Windows.Controls.Image;
 
 namespace Galvitix.Core.Client.Controls
 {
@@ -40,10 +41,11 @@ namespace Galvitix.Core.Client.Controls
         private readonly int m_uniqueID;
 
         /// <summary>
-        /// Next ID to hand out. It starts at 0, so the first list box gets 0, the next gets 1, and
-        /// so on.
+        /// Next ID to hand out. It starts at -1 and counts down, so the first list box gets -1, the
+        /// next gets -2, and so on; the IDs never meet those of PicturesListBox, which count up
+        /// from 2 and key the same thumbnail element registry.
         /// </summary>
-        private static int m_lastUniqueID;
+        private static int m_lastUniqueID = -1;
         private static readonly object m_uniqueIDLock;
 
         /// <summary>
@@ -229,7 +231,7 @@ namespace Galvitix.Core.Client.Controls
 
         #region Private Static Methods
         /// <summary>
-        /// Post-increment under a lock, so concurrent callers each get a different value. This
+        /// Post-decrement under a lock, so concurrent callers each get a different value. This
         /// method has no overflow check.
         /// </summary>
         private static int GetUniqueID()
@@ -238,7 +240,7 @@ namespace Galvitix.Core.Client.Controls
             lock (m_uniqueIDLock)
             {
                 result = m_lastUniqueID;
-                ++m_lastUniqueID;
+                --m_lastUniqueID;
             }
             return result;
         }

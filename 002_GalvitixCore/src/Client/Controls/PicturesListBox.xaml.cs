@@ -15,6 +15,7 @@ using Galvitix.Core.Lightbox;
 using Galvitix.Core.Logging;
 using Galvitix.Core.Pictures;
 using Galvitix.Core.Utils;
+using Image = System.Windows.Controls.Image;
 
 namespace Galvitix.Core.Client.Controls
 {

@@ -252,9 +252,7 @@ namespace Galvitix.Core.Client.Controls
             }
             set
             {
-                // The property name given here differs from this property's name, so the
-                // dispatcher forwarding depends on how InvokeProperty resolves it.
-                if (GuiDispatcherUtil.InvokeProperty(this, "IsPictureDetailsVisible", value))
+                if (GuiDispatcherUtil.InvokeProperty(this, "IsPictureDetailsExpanded", value))
                 {
                     return;
                 }

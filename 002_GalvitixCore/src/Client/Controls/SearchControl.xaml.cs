@@ -10,6 +10,7 @@ namespace Galvitix.Core.Client.Controls
     using System.Windows.Media.Imaging;
     using Galvitix.Core.Pictures;
     using Galvitix.Core.Search;
+    using Galvitix.Core.Settings.App;
     using Galvitix.Core.Providers;
     using Galvitix.Core.Providers.Google.Impl;
     using Galvitix.Core.Utils;
@@ -89,6 +90,7 @@ namespace Galvitix.Core.Client.Controls
             this.messagesControl.AdvancedSearch += new Action(MessagesControl_AdvancedSearch);
             this.messagesControl.OpenProvidersMenu += new Action(MessagesControl_OpenProvidersMenu);
             this.messagesControl.ResetSearchOptions += new Action(MessagesControl_ResetSearchOptions);
+            this.messagesControl.ShowWelcomeMessageOnStartup += new Action<bool>(MessagesControl_ShowWelcomeMessageOnStartup);
         }
 
         public void SetResultsText(int startIndex, int endIndex, string query)
@@ -355,6 +357,11 @@ namespace Galvitix.Core.Client.Controls
             if (ShowSearchOptions != null)
                 ShowSearchOptions();
         }
+        private void MessagesControl_ShowWelcomeMessageOnStartup(bool showOnStartup)
+        {
+            AppSettings.Search.ShowWelcomeMessageOnStartup = showOnStartup;
+        }
+
         private void MessagesControl_Invite()
         {
             if (Invite != null)
@@ -376,13 +383,20 @@ namespace Galvitix.Core.Client.Controls
             // on screen.
             m_wsWebServiceTextAdResponse = results;
 
+            // A failed reply has no ad to show.
+            if (!results.Success)
+            {
+                gridSponsor.Visibility = Visibility.Collapsed;
+                return;
+            }
+
             gridSponsor.Visibility = Visibility.Visible;
             UrlTextAdText.Text = m_wsWebServiceTextAdResponse.title;
             txtUrlToolTip.Text = m_wsWebServiceTextAdResponse.desc1;
             // Only the exact value "rtl" switches to right-to-left. Both the title and the
             // description are set on every query, so an earlier right-to-left ad does not carry
             // over to a left-to-right one.
-            if (m_wsWebServiceTextAdResponse.dir.Equals("rtl"))
+            if ("rtl".Equals(m_wsWebServiceTextAdResponse.dir))
             {
                 UrlTextAdText.FlowDirection = FlowDirection.RightToLeft;
                 txtUrlToolTip.FlowDirection = FlowDirection.RightToLeft;

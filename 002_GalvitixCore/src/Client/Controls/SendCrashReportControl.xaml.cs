@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Galvitix.Core.Localization;
 using Galvitix.Core.Logging;
 using Galvitix.Core.Settings.App;
 using Galvitix.Core.Utils;

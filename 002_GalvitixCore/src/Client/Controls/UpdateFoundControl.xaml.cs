@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Galvitix.Core.Providers;
 using Galvitix.Core.Settings.App;
-using Galvitix.Core.Settings.Config;
-using Galvitix.Core.Settings.Constants;
 using Galvitix.Core.Utils;
 
 namespace Galvitix.Core.Client.Controls

@@ -106,10 +106,6 @@ namespace Galvitix.Core.Client.Controls
             }
         }
 
-        /// <summary>
-        /// The markup wires no element to this handler, so Feedback is raised only if a button for
-        /// it is added.
-        /// </summary>
         private void Feedback_Click(object sender, RoutedEventArgs e)
         {
             if (m_feedback != null)

@@ -8,9 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Galvitix.Core.Favorites;
 using Galvitix.Core.Utils;
-using Galvitix.Core.FileSystem;
-using Galvitix.Core.Persistence;
-using Galvitix.Core.Resources;
 
 namespace Galvitix.Core.Client.Menus
 {

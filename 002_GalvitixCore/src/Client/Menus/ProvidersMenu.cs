@@ -5,6 +5,7 @@ using System.Windows.Media;
 using Galvitix.Core.Logging;
 using Galvitix.Core.Providers;
 using Galvitix.Core.Utils;
+using Image = System.Windows.Controls.Image;
 
 namespace Galvitix.Core.Client.Menus
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Galvitix.Core.Utils;
-using Galvitix.Core.Resources;
 
 namespace Galvitix.Core.Client.Menus
 {

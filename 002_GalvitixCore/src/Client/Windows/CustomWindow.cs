@@ -1,9 +1,5 @@
-using Galvitix.Core.Application;
-using Galvitix.Core.Constants;
 using Galvitix.Core.Logging;
 using Galvitix.Core.Providers;
-using Galvitix.Core.Translation;
-using Galvitix.Core.Client.Windows.State;
 using Galvitix.Core.Utils;
 using System.Windows;
 using System.Windows.Media;

@@ -97,9 +97,9 @@ namespace Galvitix.Core.Controllers.Controls
                 Log.Info("User requested to send Log file through About screen");
             }
 
-            // Reuses the crash reporting path to send the log, with canContinue true and
-            // returnToNormalMode false so the application keeps running.
-            CrashUtil.ReportCrash(returnToNormalMode: false, canContinue: true);
+            // Reuses the crash reporting path to send the log, without the crash prompt and marked
+            // as sent by the user; the application keeps running.
+            CrashUtil.ReportCrash(false, true);
         }
 
         #endregion

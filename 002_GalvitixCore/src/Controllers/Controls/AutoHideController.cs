@@ -1,7 +1,6 @@
 using Galvitix.Core.Client.Controls;
 using System.Windows;
 using Galvitix.Core.Logging;
-using Galvitix.Core.Preferences;
 using Galvitix.Core.Utils;
 
 namespace Galvitix.Core.Controllers.Controls
@@ -25,6 +24,19 @@ namespace Galvitix.Core.Controllers.Controls
         {
             m_autoHideControl = new AutoHideControl();
             base.Control = m_autoHideControl;
+        }
+
+        #endregion
+
+
+        #region Public methods
+
+        /// <summary>
+        /// Lays the control out for the edge the window docks to.
+        /// </summary>
+        public void DockControl(Client.Windows.Docking.DockingPosition dockingPosition)
+        {
+            m_autoHideControl.DockControl(dockingPosition);
         }
 
         #endregion

@@ -268,7 +268,7 @@ namespace Galvitix.Core.Controllers.Controls
             {
                 if (Log.Error())
                 {
-                    Log.Error(string.Format("Exception caught while trying to SetPictureSize '{0}' in PreviewController", EnumUtil.EnumToString(newSize)), ex);
+                    Log.Error(string.Format("Exception caught while trying to SetPictureSize '{0}' in PreviewController", Utils.EnumUtil.EnumToString(newSize)), ex);
                 }
             }
         }

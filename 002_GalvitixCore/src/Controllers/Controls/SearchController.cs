@@ -18,7 +18,6 @@ using Galvitix.Core.Search;
 using Galvitix.Core.Settings;
 using Galvitix.Core.Settings.App;
 using Galvitix.Core.Utils;
-using Galvitix.Core.Utils.Entities;
 using Galvitix.Core.Web.WebService.Logs;
 using Window=System.Windows.Window;
 using IDataObject=System.Windows.IDataObject;
@@ -753,8 +752,14 @@ namespace Galvitix.Core.Controllers.Controls {
         private void SearchControl_PicturesCountInitialized() {
             // The page size is known only once the control has laid itself out. SetProviderType
             // with search false then pushes the provider into every view without searching. The
-            // provider is unchanged, so that call returns at its first check.
-            m_searchControl.ShowWelcomeMessage();
+            // provider is unchanged, so that call returns at its first check. The welcome
+            // message is shown unless the user turned it off.
+            if (AppSettings.Search.ShowWelcomeMessageOnStartup) {
+                m_searchControl.ShowWelcomeMessage();
+            }
+            else {
+                m_searchControl.ShowCurrentProviderMessage(m_providerType);
+            }
 
             SetProviderType(m_providerType, false);
         }

@@ -127,7 +127,7 @@ namespace Galvitix.Core.Controllers.Controls
 
         #region Static
 
-        private static List<string> ParseEmails(string recipients)
+        internal static List<string> ParseEmails(string recipients)
         {
             List<string> emails = new List<string>();
 
@@ -145,7 +145,7 @@ namespace Galvitix.Core.Controllers.Controls
         /// <summary>
         /// The first failing check wins: the name, then an empty list, then each address in order.
         /// </summary>
-        private static ErrorCode ValidateParams(string realName, ICollection<string> emails)
+        internal static ErrorCode ValidateParams(string realName, ICollection<string> emails)
         {
             ErrorCode validationResult = ValidationUtil.ValidateRealName(realName);
             if (validationResult != ErrorCode.None)

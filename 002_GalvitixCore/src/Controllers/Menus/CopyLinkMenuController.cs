@@ -9,6 +9,7 @@ using Galvitix.Core.Client.Menus;
 using Galvitix.Core.Logging;
 using Galvitix.Core.Pictures;
 using Galvitix.Core.Utils;
+using Size = Galvitix.Core.Pictures.Size;
 
 namespace Galvitix.Core.Controllers.Menus
 {

@@ -5,7 +5,6 @@ using System.Windows;
 using Galvitix.Core.Client.Menus;
 using Galvitix.Core.Favorites;
 using Galvitix.Core.Pictures;
-using Galvitix.Core.Tasks;
 using System.Linq;
 
 namespace Galvitix.Core.Controllers.Menus

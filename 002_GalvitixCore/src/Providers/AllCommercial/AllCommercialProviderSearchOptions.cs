@@ -1,7 +1,5 @@
 using Galvitix.Core.Providers.Dreamstime;
 using Galvitix.Core.Providers.Fotolia;
-using Galvitix.Core.Providers.IStockPhoto;
-using Galvitix.Core.Providers.Shutterstock;
 
 namespace Galvitix.Core.Providers.AllCommercial
 {

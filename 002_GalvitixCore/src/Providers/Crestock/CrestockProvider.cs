@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Galvitix.Core.Localization;
 using Galvitix.Core.Providers.Crestock.Impl;
 using Galvitix.Core.Pictures;
 using Galvitix.Core.Providers;
@@ -9,6 +8,7 @@ using Galvitix.Core.Logging;
 using Galvitix.Core.Client.Controls;
 using Galvitix.Core.Client.Controls.SearchOptions;
 using Galvitix.Core.Providers.Crestock;
+using Galvitix.Core.Search;
 using Galvitix.Core.Settings.App;
 
 namespace Galvitix.Core.Providers.Crestock
@@ -73,17 +73,20 @@ namespace Galvitix.Core.Providers.Crestock
                 return null;
             }
 
-            int page = (crestockSearchOptions.StartIndex / 40) + 1;
+            // The site counts pages from 1; the results before the start index on the page are
+            // left out below.
+            PageDetails pageDetails = crestockSearchOptions.ToPageDetails(ms_providerType.MaxResultsPerSearch);
             CrestockApiSearchOptions options = crestockSearchOptions.ToCrestockApiSearchOptions();
-            options.Page = page;
-            options.PerPage = 40;
+            options.Page = pageDetails.PageNumber + 1;
+            options.PerPage = pageDetails.Count;
 
             CrestockApi api = new CrestockApi(AFFILIATE_ID);
             CrestockSearchResults results = api.Search(options);
 
             List<Picture> pictures = new List<Picture>();
-            foreach (CrestockImage image in results.Images)
+            for (int index = pageDetails.Skip; index < results.Images.Count; index++)
             {
+                CrestockImage image = results.Images[index];
                 if (image != null)
                 {
                     Picture picture = new Picture(image.AffiliateUrl, image.Title, ms_providerType);

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using Galvitix.Core.Client;
 using Galvitix.Core.Client.Controls.SearchOptions;
-using Galvitix.Core.Constants.Urls;
 using Galvitix.Core.Logging;
 using Galvitix.Core.Pictures;
 using Galvitix.Core.Providers.DeviantArt.Impl;
 using Galvitix.Core.Settings;
-using Galvitix.Core.Utils.XmlRpc;
 using System;
 using Galvitix.Core.Client.Controls;
 
@@ -77,7 +75,7 @@ namespace Galvitix.Core.Providers.DeviantArt
 
             m_categoreis.Add(category);
 
-            foreach (var childCategory in deviantArtCategory.ChildCategories)
+            foreach (DeviantArtRelativeCategory childCategory in deviantArtCategory.ChildCategories)
             {
                 AddToCategories(childCategory);
             }

@@ -72,8 +72,10 @@ namespace Galvitix.Core.Providers.Dreamstime
             DreamstimeSearchResults results  = api.Search(dreamstimeSearchOptionsIm);
             List<Picture> pictures           = new List<Picture>();
 
-            foreach (DreamstimeImage image in results.Images)
+            // The results before the start index on the page are left out.
+            for (int index = pagingDetails.Skip; index < results.Images.Count; index++)
             {
+                DreamstimeImage image = results.Images[index];
                 if (image == null)
                 {
                     continue;

@@ -1,6 +1,5 @@
 using Galvitix.Core.Pictures;
 using Galvitix.Core.Logging;
-using Galvitix.Core.Utility;
 
 namespace Galvitix.Core.Providers.Facebook
 {

@@ -1,4 +1,3 @@
-using Galvitix.Core.Intents;
 using Galvitix.Core.Utils;
 using FlickrNet;
 using System;

@@ -6,6 +6,19 @@ using Size = Galvitix.Core.Pictures.Size;
 
 namespace Galvitix.Core.Providers.Fotolia
 {
+	[Provider(
+		Guid = "9b27e5c1-4d8f-4a63-b5e2-08f3c6d17a4e",
+		Position = 18000,
+		DisplayName = "Fotolia",
+		IsExternal = true,
+		IsCommercial = true,
+		IsEmptySearchEnabled = false,
+		MaxResultsPerSearch = 64,
+		SearchOptionsType = typeof(FotoliaSearchOptions),
+		SearchOptionsControlType = typeof(Client.Controls.SearchOptions.FotoliaSearchOptionsControl),
+		SearchInputControlType = typeof(Client.Controls.KeywordHistorySearchTextBox),
+		IconUri = "pack://application:,,,/Dalmevo.Core;component/Resources/ProviderIcons/Fotolia.png",
+		LogoUri = "pack://application:,,,/Dalmevo.Core;component/Resources/ProviderLogos/Fotolia.png")]
 	internal class FotoliaProvider : IProvider
 	{
 		const string API_KEY = "YOUR_FOTOLIA_API_KEY";

@@ -5,6 +5,17 @@ using Galvitix.Core.Providers.ImageShack.Impl;
 
 namespace Galvitix.Core.Providers.ImageShack
 {
+    [Provider(
+        Guid = "c3e1a8d4-7f52-4b96-8e0a-2d6b9f41c573",
+        Position = 17000,
+        DisplayName = "ImageShack",
+        IsExternal = true,
+        IsEmptySearchEnabled = false,
+        MaxResultsPerSearch = 49,
+        SearchOptionsType = typeof(ProviderSearchOptions),
+        SearchInputControlType = typeof(Client.Controls.KeywordHistorySearchTextBox),
+        IconUri = "pack://application:,,,/Dalmevo.Core;component/Resources/ProviderIcons/ImageShack.png",
+        LogoUri = "pack://application:,,,/Dalmevo.Core;component/Resources/ProviderLogos/ImageShack.png")]
     internal class ImageShackProvider : IProvider
     {
         private readonly ProviderType ms_providerType = new ProviderType(typeof(ImageShackProvider));
@@ -16,12 +27,14 @@ namespace Galvitix.Core.Providers.ImageShack
         {
             noResultsMeansEnd = true;
 
-            // Pages hold 49 results, so start index 98 gives page 2.
+            // Pages hold 49 results, so start index 98 gives page 2; the results before the
+            // start index on that page are gathered too, and left out below.
             int page = searchOptions.StartIndex / 49;
+            int skip = searchOptions.StartIndex % 49;
             
             ImageShackApiSearchOptions apiSearchOptions = new ImageShackApiSearchOptions();
             apiSearchOptions.StartIndex = searchOptions.StartIndex;
-            apiSearchOptions.Count = searchOptions.Count;
+            apiSearchOptions.Count = searchOptions.Count + skip;
             apiSearchOptions.Query = searchOptions.Query;
             apiSearchOptions.Page = page;
 
@@ -42,8 +55,9 @@ namespace Galvitix.Core.Providers.ImageShack
 
             List<Picture> result = new List<Picture>();
 
-            foreach (ImageShackImage imageShackImage in imageShackImagesSearchResult.Images)
+            for (int index = skip; index < imageShackImagesSearchResult.Images.Count; index++)
             {
+                ImageShackImage imageShackImage = imageShackImagesSearchResult.Images[index];
                 if (imageShackImage != null)
                 {
                     Picture picture = new Picture(imageShackImage.Url, imageShackImage.Title, ms_providerType);

@@ -117,7 +117,7 @@ namespace Galvitix.Core.Providers.Local
                     // ends the whole search.
                     if (options.MaxWidth != null || options.MaxHeight != null || options.MinWidth != null || options.MinHeight != null)
                     {
-                        using (var i = Image.FromFile(fileInfo.FullName))
+                        using (var i = System.Drawing.Image.FromFile(fileInfo.FullName))
                         {
                             width = (int)i.PhysicalDimension.Width;
                             height = (int)i.PhysicalDimension.Height;

@@ -9,6 +9,19 @@ using Galvitix.Core.Utils;
 
 namespace Galvitix.Core.Providers.OneTwoThreeRf
 {
+	[Provider(
+		Guid = "5d0f2c6e-3b8a-4e51-9c27-a41e7f6b93d2",
+		Position = 16000,
+		DisplayName = "123RF",
+		IsExternal = true,
+		IsCommercial = true,
+		IsEmptySearchEnabled = false,
+		MaxResultsPerSearch = 99,
+		SearchOptionsType = typeof(OneTwoThreeRfSearchOptions),
+		SearchOptionsControlType = typeof(Client.Controls.SearchOptions.OneTwoThreeRfSearchOptionsControl),
+		SearchInputControlType = typeof(Client.Controls.KeywordHistorySearchTextBox),
+		IconUri = "pack://application:,,,/Dalmevo.Core;component/Resources/ProviderIcons/OneTwoThreeRf.png",
+		LogoUri = "pack://application:,,,/Dalmevo.Core;component/Resources/ProviderLogos/OneTwoThreeRf.png")]
 	internal class OneTwoThreeRfProvider : IProvider
 	{
 		private const string API_KEY = "YOUR_API_KEY";
@@ -35,8 +48,10 @@ namespace Galvitix.Core.Providers.OneTwoThreeRf
 			OneTwoThreeRfSearchResult apiResult = oneTwoThreeRfApi.Search(apiSearchOptions);
 
 			List<Picture> results = new List<Picture>();
-			foreach (OneTwoThreeRfImage apiImage in apiResult.Images)
+			// The results before the start index on the page are left out.
+			for (int index = pageDetails.Skip; index < apiResult.Images.Count; index++)
 			{
+				OneTwoThreeRfImage apiImage = apiResult.Images[index];
 				if (apiImage == null) continue;
 				results.Add(new OneTwoThreeRfPicture(apiImage.Id, apiImage.AffiliateUrl, apiImage.Description));
 

@@ -6,7 +6,6 @@ using Galvitix.Core.Logging;
 using Galvitix.Core.Pictures;
 using Galvitix.Core.Providers.Photobucket.Impl;
 using Galvitix.Core.Providers.Photobucket.Impl.Results;
-using Galvitix.Core.Security;
 using Galvitix.Core.Search;
 using Galvitix.Core.Utils;
 using Galvitix.Core.Client.Controls;
@@ -63,7 +62,7 @@ namespace Galvitix.Core.Providers.Photobucket
                         Picture picture = new PhotoBucketPicture(
                             media.BrowseUrl.ToString(),
                             title,
-                            media.AlbumUrl.ToString(),
+                            media.AlbumUrl == null ? null : media.AlbumUrl.ToString(),
                             media.UserName,
                             media.UploadDate);
 

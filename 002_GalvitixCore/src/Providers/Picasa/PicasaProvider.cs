@@ -32,7 +32,8 @@ namespace Galvitix.Core.Providers.Picasa {
 			PicasaService service = new PicasaService(APPLICATION_NAME);
 			PhotoQuery query = new PhotoQuery(PHOTO_QUERY_URI);
 			query.Query = searchOptions.Query;
-			query.StartIndex = searchOptions.StartIndex;
+			// The service counts entries from 1, the search options from 0.
+			query.StartIndex = searchOptions.StartIndex + 1;
 			query.NumberToRetrieve = searchOptions.Count;
 
 			// Search

@@ -35,8 +35,8 @@ namespace Galvitix.Core.Providers.SmugMug
                 if (smugMugImage != null)
                 {
                     // Line breaks in titles are flattened to spaces so a title stays on a single
-                    // line.
-                    string title = smugMugImage.Title.Replace("\r\n", " ").Replace("\n", " ").Replace("\r\r", " ");
+                    // line; an item without a title gets an empty one.
+                    string title = (smugMugImage.Title ?? string.Empty).Replace("\r\n", " ").Replace("\n", " ").Replace("\r\r", " ");
                     Picture picture = new Picture(smugMugImage.Link, title, ms_providerType);
                     picture.Owner.Url = smugMugImage.AuthorUrl;
                     picture.Owner.UserName = smugMugImage.Author;

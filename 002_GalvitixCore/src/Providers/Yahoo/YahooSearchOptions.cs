@@ -1,5 +1,4 @@
 using Galvitix.Core.Collections;
-using Galvitix.Core.Controllers.ToolbarControllers;
 using System.Xml.Serialization;
 using Galvitix.Core.Settings.App;
 

@@ -1,4 +1,3 @@
-using Galvitix.Core.Config;
 using Galvitix.Core.Collections;
 using Galvitix.Core.Utils;
 using Galvitix.Core.Logging;

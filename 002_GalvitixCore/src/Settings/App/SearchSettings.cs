@@ -71,6 +71,14 @@ namespace Galvitix.Core.Settings.App
         /// <c>true</c> if [show galvitix is still running message]; otherwise, <c>false</c>.
         /// </value>
         public bool ShowGalvitixIsStillRunningMessage { get; set; }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether the welcome message is shown on startup.
+        /// </summary>
+        /// <value>
+        /// <c>true</c> if the welcome message is shown on startup; otherwise, <c>false</c>.
+        /// </value>
+        public bool ShowWelcomeMessageOnStartup { get; set; }
         #endregion Public Properties
 
         #region Constructors
@@ -94,6 +102,7 @@ namespace Galvitix.Core.Settings.App
             FloatState = new FloatingWindowState();
             // The still-running notice is on by default and stays on until the user turns it off.
             ShowGalvitixIsStillRunningMessage = true;
+            ShowWelcomeMessageOnStartup = true;
         }
 
         #endregion Constructors

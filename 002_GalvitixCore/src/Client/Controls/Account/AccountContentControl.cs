@@ -3,8 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using Galvitix.Core.Log;
 using Galvitix.Core.Utils;
+using Image = System.Windows.Controls.Image;
 
 namespace Galvitix.Core.Client.Controls.Account {
     /// <summary>

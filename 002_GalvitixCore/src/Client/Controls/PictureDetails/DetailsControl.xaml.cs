@@ -60,13 +60,26 @@ namespace Galvitix.Core.Client.Controls.PictureDetails
             }
         }
 
+        /// <summary>
+        /// Shows the details, while the mouse is over the picture.
+        /// </summary>
+        internal void Show()
+        {
+            this.Visibility = Visibility.Visible;
+        }
+
+        internal void Hide()
+        {
+            this.Visibility = Visibility.Hidden;
+        }
+
         private void SetStrings()
         {
             this.txtPictureDetails.Text
-                = StringProvider.GetString(Resources.Strings.PreviewControlDetails_PictureDetails);
-            this.txtBuyImage.Text = StringProvider.GetString(Resources.Strings.PreviewControlDetails_BuyImage);
+                = StringProvider.GetString(Client.Resources.Strings.PreviewControlDetails_PictureDetails);
+            this.txtBuyImage.Text = StringProvider.GetString(Client.Resources.Strings.PreviewControlDetails_BuyImage);
             this.txtCopyrightNoticeText.Text
-                = StringProvider.GetString(Resources.Strings.PreviewControlDetails_CopyrightNotice);
+                = StringProvider.GetString(Client.Resources.Strings.PreviewControlDetails_CopyrightNotice);
         }
     }
 }

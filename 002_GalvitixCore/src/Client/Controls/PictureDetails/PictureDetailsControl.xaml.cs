@@ -21,6 +21,11 @@ namespace Galvitix.Core.Client.Controls.PictureDetails
 			InitializeComponent();
 		}
 
+		UIElement IProviderPictureDetailsControl.PictureDetailsControl
+		{
+			get { return this; }
+		}
+
 
 		public void SetDetails(Picture picture, Size size)
 		{

@@ -18,6 +18,11 @@ namespace Galvitix.Core.Client.Controls.Spinner
         /// </summary>
         private static readonly DependencyProperty IsSpinningProperty;
         private readonly Object m_runningLock = new Object();
+        /// <summary>
+        /// The storyboard is a resource of the control, so these are looked up, not generated.
+        /// </summary>
+        private readonly Storyboard storyBoard;
+        private readonly FrameBasedAnimation frameAnim;
         #endregion
 
         #region Constructors
@@ -31,6 +36,8 @@ namespace Galvitix.Core.Client.Controls.Spinner
         public Spinner()
         {
             InitializeComponent();
+            storyBoard = (Storyboard)Resources["spinnerStoryboard"];
+            frameAnim = (FrameBasedAnimation)storyBoard.Children[0];
 
             // Calculate the keyframes
             var keyTime = KeyTime.FromTimeSpan(TimeSpan.FromSeconds(0));
@@ -105,7 +112,8 @@ namespace Galvitix.Core.Client.Controls.Spinner
                         return;
                     }
                 }
-                storyBoard.Begin();
+                // The frames name their lines, which are looked up in this control.
+                storyBoard.Begin(this, true);
                 m_running = true;
             }
         }
@@ -120,9 +128,9 @@ namespace Galvitix.Core.Client.Controls.Spinner
             {
                 if (!m_running)
                     return;
-                storyBoard.Stop();
-                storyBoard.Begin();
-                storyBoard.Stop();
+                storyBoard.Stop(this);
+                storyBoard.Begin(this, true);
+                storyBoard.Stop(this);
                 m_running = false;
             }
         }

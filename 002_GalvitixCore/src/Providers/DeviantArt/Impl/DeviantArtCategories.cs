@@ -1,5 +1,4 @@
 using Galvitix.Core.Collections;
-using Galvitix.Core.Constants;
 using System;
 using System.Xml;
 

@@ -82,6 +82,9 @@ namespace Galvitix.Core.Providers.Fotolia.Impl
 					case "XXL":
 						license = FotoliaLicense.XXL;
 						break;
+					case "XXXL":
+						license = FotoliaLicense.XXXL;
+						break;
 					case "X":
 						license = FotoliaLicense.X;
 						break;

@@ -150,12 +150,13 @@ namespace Galvitix.Core.Providers.ImageShack.Impl
         {
             ImageShackImagesSearchResult images = new ImageShackImagesSearchResult();
 
-            // The loop ends when the gathered count reaches searchOptions.Count, or breaks when no
-            // images at all have been gathered.
-            for (int currentResultsCount = 0; currentResultsCount < searchOptions.Count; )
+            // The loop requests the pages from searchOptions.Page on until the gathered count
+            // reaches searchOptions.Count, or breaks at a page without images.
+            int page = searchOptions.Page;
+            for (int currentResultsCount = 0; currentResultsCount < searchOptions.Count; page++)
             {
                 // Build the request url
-                string requestUri = string.Format(REQUEST_URI_FORMAT, searchOptions, searchOptions.Page);
+                string requestUri = string.Format(REQUEST_URI_FORMAT, searchOptions, page);
                 HttpWebRequest requestor = (HttpWebRequest)HttpWebRequest.Create(requestUri);
                 requestor.UserAgent = "Mozilla/5.0 (Windows; U; Windows NT 5.1; en-US) AppleWebKit/533.4 (KHTML, like Gecko) Chrome/5.0.375.86 Safari/533.4";
 
@@ -198,9 +199,8 @@ namespace Galvitix.Core.Providers.ImageShack.Impl
                 // This is the number of images gathered so far, not a count reported by the site.
                 images.TotalResults = images.Images.Count;
 
-                // The check covers the whole collection, so it breaks only when nothing has been
-                // gathered since the search began.
-                if (images.Images.Count == 0)
+                // A page without images is the end of the results.
+                if (imagesMatches.Count == 0)
                 {
                     if (Log.Error())
                     {

@@ -1,6 +1,4 @@
 using Galvitix.Core.Logging;
-using Galvitix.Core.Network;
-using Galvitix.Core.Web.WebServices;
 using Galvitix.Core.Utils;
 
 namespace Galvitix.Core.Web.WebService.Account

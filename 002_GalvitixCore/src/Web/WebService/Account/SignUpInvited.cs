@@ -1,6 +1,5 @@
 using System.Security.Cryptography.X509Certificates;
 using Galvitix.Core.Logging;
-using Galvitix.Core.Web.WebServices;
 
 namespace Galvitix.Core.Web.WebService.Account
 {

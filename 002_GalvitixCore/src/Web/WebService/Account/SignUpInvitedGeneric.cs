@@ -1,5 +1,4 @@
 using Galvitix.Core.Logging;
-using Galvitix.Core.Web.WebServices;
 
 namespace Galvitix.Core.Web.WebService.Account
 {

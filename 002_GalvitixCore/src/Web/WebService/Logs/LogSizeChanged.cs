@@ -1,5 +1,4 @@
 using Galvitix.Core.Pictures;
-using Galvitix.Core.Settings.User;
 using Galvitix.Core.Utils;
 
 namespace Galvitix.Core.Web.WebService.Logs

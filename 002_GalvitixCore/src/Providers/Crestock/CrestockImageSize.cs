@@ -1,0 +1,12 @@
+namespace Galvitix.Core.Providers.Crestock
+{
+    /// <summary>
+    /// The smallest size the pictures come in.
+    /// </summary>
+    public enum CrestockImageSize
+    {
+        Any,
+        Medium,
+        ExtraLarge
+    }
+}
