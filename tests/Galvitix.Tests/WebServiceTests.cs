@@ -121,6 +121,7 @@ namespace Galvitix.Tests
             Assert.True(invited.Success);
             Assert.Equal("a@b.example;sep;c@d.example", m_standIn.Server.WebService.Invitations.Last()["email"]);
 
+            WebService.FireBulkEvents();
             int logs = m_standIn.Server.WebService.Logs.Count;
             new LogSearch("red rose", "Google", false, "").ExecuteBulk();
             new LogMainDock("10", "20").ExecuteBulk();

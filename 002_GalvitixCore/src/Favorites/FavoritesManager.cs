@@ -507,11 +507,11 @@ namespace Galvitix.Core.Favorites
 
         /// <summary>
         /// Unlike UntagPicture, this removes only the picture side in the loop and then deletes the
-        /// tag whole, so no per-picture Count updates are made.
+        /// tag whole, so no per-picture Count updates are made. A system tag is never removed.
         /// </summary>
         public static void RemoveTag(Tag tag)
         {
-            if (!IsValidTag(tag, "RemoveTag"))
+            if (!IsValidTag(tag, "RemoveTag") || SystemTags.Contains(tag))
             {
                 return;
             }
@@ -530,6 +530,8 @@ namespace Galvitix.Core.Favorites
                         if (!m_picturesToTags.ContainsKey(picture))
                         {
                             RemovePictureFromTag(m_stringToTags[AllTags.Name.ToLower()], picture);
+                            if (StateChanged != null)
+                                StateChanged(picture.PreviewURL, false);
                         }
                     }
                     DeleteTag(tag);

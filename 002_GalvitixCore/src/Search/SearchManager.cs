@@ -910,7 +910,7 @@ namespace Galvitix.Core.Search
                         SetProviderStartIndex(newOptions);
 
                         // handle async searches
-                        var searchParams = new object[] {newOptions, myIndex, m_firstSearchHasBegun};
+                        var searchParams = new object[] {newOptions, myIndex, !m_firstSearchHasBegun};
                         var thread = new Thread(SearchAsync);
                         // The thread name uses at most the first 8 characters of the query.
                         string query = newOptions.Query == null ? string.Empty : newOptions.Query.Substring(0, Math.Min(newOptions.Query.Length, 8));
