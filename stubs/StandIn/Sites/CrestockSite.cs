@@ -30,7 +30,7 @@ namespace StandIn
             int start = (request.Number("page", 1) - 1) * perPage;
 
             var page = new StringBuilder("<html><body>");
-            page.AppendFormat("<p><b>{0}</b> matches</p>", results.Count);
+            page.AppendFormat("<p>{0} matches</p>", results.Count);
             foreach (CataloguePicture picture in Catalogue.Page(results, start, perPage))
             {
                 page.AppendFormat(
