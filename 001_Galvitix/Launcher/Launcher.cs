@@ -39,7 +39,9 @@ namespace Galvitix.Launcher
 			bool isFirst;
 			using (new Mutex(true, SHADOWLAUNCHER_GUID, out isFirst))
 			{
+				// The shadow copies go to the cache path under the application's name.
 				var setup = new AppDomainSetup();
+				setup.ApplicationName = DOMAIN_NAME;
 				setup.ApplicationBase = Path.GetDirectoryName(Path.GetFullPath(assembly));
 				setup.ShadowCopyFiles = "true";
 

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Threading;
 using System.Web;
 using System.Xml;
 
@@ -121,8 +122,10 @@ namespace Galvitix.CrashReporter
 		{
 			try
 			{
+				// Polled: a process that isn't this one's child can't be waited on everywhere.
 				using (Process process = Process.GetProcessById(pid))
-					process.WaitForExit();
+					while (!process.HasExited)
+						Thread.Sleep(100);
 			}
 			catch (ArgumentException)
 			{
