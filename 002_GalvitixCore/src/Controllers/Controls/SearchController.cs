@@ -205,8 +205,7 @@ namespace Galvitix.Core.Controllers.Controls {
             m_window.AutoHideShow += Window_AutoHideShow;
             m_window.AutoHideHide += Window_AutoHideHide;
 
-            // Built from the control's own options panel. ShowSearchOptions later swaps in a fresh
-            // controller for that same panel.
+            // Built from the control's own options panel, once; ShowSearchOptions shows it again.
             m_searchOptionsController = new SearchOptionsController(m_searchControl.SearchOptionsControl);
             m_searchOptionsController.ProviderType = m_providerType;
             m_searchOptionsController.Search += SearchOptionsController_Search;
@@ -570,20 +569,11 @@ namespace Galvitix.Core.Controllers.Controls {
         }
 
         /// <summary>
-        /// A hidden lightbox controller is replaced with a fresh one on the same control before
-        /// showing. The new one is rewired and inherits the maximized state. It is then positioned
-        /// against the main window.
+        /// The one lightbox controller, which only hides its window, is shown again: a hidden one
+        /// takes the maximized state. It is then positioned against the main window.
         /// </summary>
         private void ShowLightbox() {
             if (!m_lightboxController.IsVisible) {
-                m_lightboxController = null;
-                m_lightboxController = new LightboxController(m_searchControl.LightboxControl);
-                m_lightboxController.MouseEnter += LightboxController_MouseEnter;
-                m_lightboxController.MouseLeave += LightboxController_MouseLeave;
-                m_lightboxController.PictureSelected += LightboxController_PictureSelected;
-                m_lightboxController.Activated += LightboxController_Activated;
-                m_lightboxController.IsOpenChanged += LightboxController_IsOpenChanged;
-
                 if (m_window.WindowState == WindowState.Maximized) {
                     m_lightboxController.IsMaximized = true;
                 }
@@ -806,7 +796,6 @@ namespace Galvitix.Core.Controllers.Controls {
 
         private void SearchControl_PictureSelected(Picture picture, int index, object previousPicture) {
             if (picture == null) {
-                m_previewController = null;
                 return;
             }
 
@@ -822,7 +811,7 @@ namespace Galvitix.Core.Controllers.Controls {
                 return;
             }
             
-            // A preview controller is recreated on demand, because a null selection discards it.
+            // The preview controller is made on the first selection and kept.
             if (m_previewController == null) {
                 m_previewController = new PreviewController();
                 m_previewController.Next += PreviewController_NextImage;
@@ -952,20 +941,11 @@ namespace Galvitix.Core.Controllers.Controls {
         }
 
         /// <summary>
-        /// Like ShowLightbox. A hidden options controller is replaced with a fresh one on the same
-        /// control, rewired, matched to the maximized state and placed against the main window.
+        /// Like ShowLightbox: the one options controller is shown again, a hidden one matched to
+        /// the maximized state, and placed against the main window.
         /// </summary>
         private void ShowSearchOptions() {
             if (!m_searchOptionsController.IsVisible) {
-                m_searchOptionsController = null;
-                m_searchOptionsController = new SearchOptionsController(m_searchControl.SearchOptionsControl);
-                m_searchOptionsController.ProviderType = m_providerType;
-                m_searchOptionsController.Search += SearchOptionsController_Search;
-                m_searchOptionsController.MouseEnter += SearchOptionsController_MouseEnter;
-                m_searchOptionsController.MouseLeave += SearchOptionsController_MouseLeave;
-                m_searchOptionsController.Activated += SearchOptionsController_Activated;
-                m_searchOptionsController.IsOpenChanged += SearchOptionsController_IsOpenChanged;
-
                 if (m_window.WindowState == WindowState.Maximized) {
                     m_searchOptionsController.IsMaximized = true;
                 }
