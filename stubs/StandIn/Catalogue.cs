@@ -52,11 +52,6 @@ namespace StandIn
             return m_pictures.Where(picture => anyWord ? words.Any(picture.HasWord) : words.All(picture.HasWord)).ToList();
         }
 
-        public CataloguePicture Find(int id)
-        {
-            return m_pictures.FirstOrDefault(picture => picture.Id == id);
-        }
-
         /// <summary>
         /// The page of results that begins at the offset.
         /// </summary>

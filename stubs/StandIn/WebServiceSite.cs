@@ -33,7 +33,6 @@ namespace StandIn
             Version = "1.0.0.0";
             Download = new byte[0];
             Logs = new List<string>();
-            BulkRequests = new List<string>();
             Invitations = new List<Dictionary<string, string>>();
             Emails = new List<Dictionary<string, string>>();
             CrashReports = new List<Dictionary<string, string>>();
@@ -58,11 +57,6 @@ namespace StandIn
         /// Every usage log received, as its relative URL, whether sent alone or in a bulk
         /// </summary>
         public List<string> Logs { get; private set; }
-
-        /// <summary>
-        /// The JSON of every bulk of logs received
-        /// </summary>
-        public List<string> BulkRequests { get; private set; }
 
         public List<Dictionary<string, string>> Invitations { get; private set; }
         public List<Dictionary<string, string>> Emails { get; private set; }
@@ -126,7 +120,6 @@ namespace StandIn
                         Emails.Add(ToDictionary(request));
                         return Reply(null);
                     case "logs/bulkEvents":
-                        BulkRequests.Add(request["json"]);
                         Logs.AddRange(JsonMapper.ToObject<string[]>(request["json"]));
                         return Reply(null);
                 }
@@ -239,7 +232,7 @@ namespace StandIn
         }
 
         /// <summary>
-        /// A picture of a random code; the code is kept for the session it sets.
+        /// A picture of a random code, with a new session cookie.
         /// </summary>
         private Response Captcha()
         {

@@ -13,9 +13,11 @@ namespace Galvitix.Tests
     /// </summary>
     public class StandInFixture : IDisposable
     {
+        public static readonly string CatalogueFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalogue.xml");
+
         public StandInFixture()
         {
-            Server = new StandInServer(0, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalogue.xml"));
+            Server = new StandInServer(0, CatalogueFile);
             Server.Start();
             UseProxy(Server.Port);
             // The stand-in answers the https sites with its own certificate.

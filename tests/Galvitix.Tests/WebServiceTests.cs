@@ -59,7 +59,7 @@ namespace Galvitix.Tests
         [Fact]
         public void AnUnreachableServiceGivesServiceUnavailable()
         {
-            var stopped = new StandInServer(0, System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalogue.xml"));
+            var stopped = new StandInServer(0, StandInFixture.CatalogueFile);
             stopped.Start();
             StandInFixture.UseProxy(stopped.Port);
             stopped.Stop();
