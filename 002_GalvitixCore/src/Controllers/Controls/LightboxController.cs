@@ -275,6 +275,7 @@ namespace Galvitix.Core.Controllers.Controls {
 
 			// If maximized we need not remove the event handler, as it is permanently loaded
 			if (m_isMaximized) {
+				m_internalControl.Visibility = System.Windows.Visibility.Collapsed;
 				return;
 			}
 
@@ -344,6 +345,8 @@ namespace Galvitix.Core.Controllers.Controls {
 
 			if (!m_isMaximized) {
 				m_window.Show();
+			} else {
+				m_internalControl.Visibility = System.Windows.Visibility.Visible;
 			}
 
 			m_control.Show();

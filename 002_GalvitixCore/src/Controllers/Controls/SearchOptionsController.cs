@@ -295,6 +295,10 @@ namespace Galvitix.Core.Controllers.Controls
                 m_window.Hide();
                 m_window.Activate();
             }
+            else
+            {
+                m_internalControl.Visibility = System.Windows.Visibility.Collapsed;
+            }
         }
 
         private void Control_HideClick()
@@ -351,6 +355,10 @@ namespace Galvitix.Core.Controllers.Controls
             if (!m_isMaximized)
             {
                 m_window.Show();
+            }
+            else
+            {
+                m_internalControl.Visibility = System.Windows.Visibility.Visible;
             }
             
             

@@ -43,6 +43,8 @@ namespace Galvitix.Core.Client.Windows.Docking
         private bool m_isMoving;
         private bool m_isApplyingBounds;
         private bool m_isAutoHidden;
+        private double m_minWidth;
+        private double m_minHeight;
         private UIElement m_autoHideWindowContent;
         private object m_content;
 
@@ -175,6 +177,10 @@ namespace Galvitix.Core.Client.Windows.Docking
 
             Undock();
             ApplyFloatState();
+
+            // Leaving the edge changes no window state, so the handlers of a restore to Normal
+            // are told here that the window now floats.
+            OnRestore(WindowState.Normal);
         }
 
         #endregion
@@ -237,7 +243,7 @@ namespace Galvitix.Core.Client.Windows.Docking
                     Dock(dockState.DockingPosition, DockState.IsAutoHide);
                 }
             }
-            else if (wasDocked)
+            else
             {
                 // Floats where it was dropped, at its floating size.
                 FloatState.Left = Left;
@@ -417,8 +423,14 @@ namespace Galvitix.Core.Client.Windows.Docking
             m_content = Content;
             Content = m_autoHideWindowContent;
 
+            // The strip is far thinner than the window's minimum size.
+            m_minWidth = MinWidth;
+            m_minHeight = MinHeight;
+            MinWidth = 0;
+            MinHeight = 0;
+
             Rectangle docked = DockHelper.RectangleFromParams(DockScreen, DockState.DockingPosition, DockState.DockSize);
-            SetBoundsInPixels(DockHelper.RectangleFromAutoHideRectangle(docked, OppositeOf(DockState.DockingPosition), AUTO_HIDE_STRIP_SIZE));
+            SetBoundsInPixels(DockHelper.RectangleFromAutoHideRectangle(docked, DockState.DockingPosition, AUTO_HIDE_STRIP_SIZE));
 
             if (AutoHideHide != null)
             {
@@ -436,29 +448,12 @@ namespace Galvitix.Core.Client.Windows.Docking
             m_isAutoHidden = false;
             Content = m_content;
             SetBoundsInPixels(DockHelper.RectangleFromParams(DockScreen, DockState.DockingPosition, DockState.DockSize));
+            MinWidth = m_minWidth;
+            MinHeight = m_minHeight;
 
             if (raiseEvent && AutoHideShow != null)
             {
                 AutoHideShow();
-            }
-        }
-
-        /// <summary>
-        /// The strip of a hidden window lies on the window's outer edge, which is the inner edge
-        /// of the opposite position.
-        /// </summary>
-        private static DockingPosition OppositeOf(DockingPosition dockingPosition)
-        {
-            switch (dockingPosition)
-            {
-                case DockingPosition.Left:
-                    return DockingPosition.Right;
-                case DockingPosition.Right:
-                    return DockingPosition.Left;
-                case DockingPosition.Top:
-                    return DockingPosition.Bottom;
-                default:
-                    return DockingPosition.Top;
             }
         }
 
