@@ -109,9 +109,8 @@ namespace Galvitix
 			if (isDebug)
 			{
 				var domainName = Path.GetFileNameWithoutExtension(m_launcher);
-				var ev = Assembly.GetExecutingAssembly().Evidence;
 				var domain = AppDomain.CreateDomain(domainName);
-				domain.ExecuteAssembly(m_launcher, ev, m_launcherArgsArray);
+				domain.ExecuteAssembly(m_launcher, m_launcherArgsArray);
 			}
 			else
 				Process.Start(m_launcher, m_launcherArgs);

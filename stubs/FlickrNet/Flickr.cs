@@ -167,7 +167,7 @@ namespace FlickrNet
             }
             if ((Extras & PhotoSearchExtras.All) != 0)
             {
-                parameters["extras"] = "license,date_upload,date_taken,owner_name,original_format,o_dims,url_t,url_s,url_m,url_o";
+                parameters["extras"] = "license,date_upload,date_taken,owner_name,original_format,o_dims,url_t,url_s,url_m,url_l,url_o";
             }
             parameters["page"] = Page.ToString(CultureInfo.InvariantCulture);
             parameters["per_page"] = PerPage.ToString(CultureInfo.InvariantCulture);
@@ -238,6 +238,7 @@ namespace FlickrNet
         public string ThumbnailUrl { get { return Attribute("url_t"); } }
         public string SmallUrl { get { return Attribute("url_s"); } }
         public string MediumUrl { get { return Attribute("url_m"); } }
+        public string LargeUrl { get { return Attribute("url_l"); } }
         public string OriginalUrl { get { return Attribute("url_o"); } }
 
         public string WebUrl

@@ -222,6 +222,7 @@ namespace Galvitix.Tests
 
             Assert.Equal(Titles(0, 10), first.PhotoCollection.Select(photo => photo.Title));
             Assert.Equal(Url("farm1.static.flickr.com", 0, m_flowers[0].Fit(240)), first.PhotoCollection[0].SmallUrl);
+            Assert.Equal(Url("farm1.static.flickr.com", 0, m_flowers[0].Fit(1024)), first.PhotoCollection[0].LargeUrl);
             Assert.Equal(m_flowers.Count, first.TotalPhotos);
             Assert.Equal(Titles(10, 10), Search("flower", 2).PhotoCollection.Select(photo => photo.Title));
             Assert.Empty(Search(NO_MATCH, 1).PhotoCollection);

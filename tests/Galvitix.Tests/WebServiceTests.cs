@@ -125,7 +125,6 @@ namespace Galvitix.Tests
             int logs = m_standIn.Server.WebService.Logs.Count;
             new LogSearch("red rose", "Google", false, "").ExecuteBulk();
             new LogMainDock("10", "20").ExecuteBulk();
-            Assert.Equal(logs, m_standIn.Server.WebService.Logs.Count);
 
             Assert.False(ConsolePlugin.Instance.Handle("nonsense"));
             Assert.True(ConsolePlugin.Instance.Handle("bulk"));
@@ -134,6 +133,17 @@ namespace Galvitix.Tests
 
             new LogMainHidden().ExecuteBulk();
             WebService.Shutdown();
+            Assert.Equal("logs/mainHidden", m_standIn.Server.WebService.Logs.Last());
+        }
+
+        [Fact]
+        public void QueuedLogsAreSentWhileTheProgramRuns()
+        {
+            SignUpAndSignIn();
+            int logs = m_standIn.Server.WebService.Logs.Count;
+            new LogMainHidden().ExecuteBulk();
+
+            Assert.True(SpinWait.SpinUntil(() => m_standIn.Server.WebService.Logs.Count > logs, TimeSpan.FromMinutes(1)));
             Assert.Equal("logs/mainHidden", m_standIn.Server.WebService.Logs.Last());
         }
 

@@ -39,9 +39,9 @@ namespace StandIn
             foreach (CataloguePicture picture in Catalogue.Page(results, (page - 1) * perPage, perPage))
             {
                 xml.AppendFormat(CultureInfo.InvariantCulture,
-                    "<photo id=\"{0}\" owner=\"{1}\" title=\"{2}\" ownername=\"{1}\" license=\"{3}\" datetaken=\"{4:yyyy-MM-dd HH:mm:ss}\" originalformat=\"png\" o_width=\"{5}\" o_height=\"{6}\" url_t=\"{7}\" url_s=\"{8}\" url_m=\"{9}\" url_o=\"{10}\" />",
+                    "<photo id=\"{0}\" owner=\"{1}\" title=\"{2}\" ownername=\"{1}\" license=\"{3}\" datetaken=\"{4:yyyy-MM-dd HH:mm:ss}\" originalformat=\"png\" o_width=\"{5}\" o_height=\"{6}\" url_t=\"{7}\" url_s=\"{8}\" url_m=\"{9}\" url_l=\"{10}\" url_o=\"{11}\" />",
                     picture.Id, picture.Owner, Escape(picture.Title), picture.Id % 8, picture.Taken, picture.Width, picture.Height,
-                    Url(picture, picture.Fit(100)), Url(picture, picture.Fit(240)), Url(picture, picture.Fit(500)), Url(picture, picture.Original));
+                    Url(picture, picture.Fit(100)), Url(picture, picture.Fit(240)), Url(picture, picture.Fit(500)), Url(picture, picture.Fit(1024)), Url(picture, picture.Original));
             }
             xml.Append("</photos></rsp>");
             return Response.Text("text/xml", xml.ToString());

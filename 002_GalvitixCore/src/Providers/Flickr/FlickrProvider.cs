@@ -129,6 +129,10 @@ namespace Galvitix.Core.Providers.Flickr
 
                     }
                     catch (Exception) {if (!StringUtil.IsWhitespaceOrNullOrBlank(f.MediumUrl)) p.Sizes.Add(Size.Medium, f.MediumUrl);}
+                    if (!StringUtil.IsWhitespaceOrNullOrBlank(f.LargeUrl))
+                    {
+                        p.Sizes.Add(Size.Large, f.LargeUrl);
+                    }
                     try //validate that those properties aren't null
                     {
                         // Original is added only with a format and both dimensions; in

@@ -27,6 +27,11 @@ namespace Galvitix.Core.Web.WebService
 
         #region Fields
 
+        /// <summary>
+        /// How often, in milliseconds, the queued actions are sent while the program runs
+        /// </summary>
+        private const int BULK_INTERVAL = 30000;
+
         private static readonly object ms_bulkLock = new object();
 
         /// <summary>
@@ -35,6 +40,8 @@ namespace Galvitix.Core.Web.WebService
         private static readonly List<string> ms_bulkEvents = new List<string>();
 
         private static readonly ManualResetEvent ms_shutdownInvoked = new ManualResetEvent(false);
+
+        private static readonly Timer ms_bulkTimer = new Timer(state => FireBulkEvents(), null, BULK_INTERVAL, BULK_INTERVAL);
 
         /// <summary>
         /// Set while InternalExecute runs for ExecuteBulk: the URL it builds is queued instead of
@@ -124,8 +131,8 @@ namespace Galvitix.Core.Web.WebService
         }
 
         /// <summary>
-        /// Queues the action, to be sent with the others in one LogBulkEvents by FireBulkEvents or
-        /// Shutdown. An action that doesn't support bulking is performed at once instead.
+        /// Queues the action, to be sent with the others in one LogBulkEvents every BULK_INTERVAL, or
+        /// at once by FireBulkEvents or Shutdown. An action that doesn't support bulking is performed at once instead.
         /// </summary>
         public void ExecuteBulk()
         {

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using Microsoft.Win32;
 using Galvitix.Core.Client.Controls;
 using Galvitix.Core.Client.Controls.Options;
 using Galvitix.Core.Settings.App;
@@ -12,6 +14,11 @@ namespace Galvitix.Core.Controllers.Controls.Options
     /// </summary>
     class OptionsController
     {
+        private const string RUN_KEY = @"Software\Microsoft\Windows\CurrentVersion\Run";
+        private const string RUN_VALUE_NAME = "Plusimage";
+        private const string RUN_COMMAND_FORMAT = "\"{0}\" -startup";
+        private const string APPLICATION_FILE_NAME = "Plusimage.exe";
+
         public void Show()
         {
             var control = new GeneralControl()
@@ -39,6 +46,18 @@ namespace Galvitix.Core.Controllers.Controls.Options
             }
 
             AppSettings.General.RunOnWindowsLogOn = control.AutoStartOnWindowsLoad;
+            // Windows starts the installed executable, not the shadow copy, at log on.
+            using (RegistryKey run = Registry.CurrentUser.CreateSubKey(RUN_KEY))
+            {
+                if (control.AutoStartOnWindowsLoad)
+                {
+                    run.SetValue(RUN_VALUE_NAME, string.Format(RUN_COMMAND_FORMAT, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, APPLICATION_FILE_NAME)));
+                }
+                else
+                {
+                    run.DeleteValue(RUN_VALUE_NAME, false);
+                }
+            }
             AppSettings.General.AutoDownloadUpdate = control.AutoDownloadUpdates;
             AppSettings.General.LimitCacheSize = control.LimitCacheSize;
             // Cache sizes below 10 are raised to 10, so 3 is stored as 10.
