@@ -131,8 +131,9 @@ namespace Galvitix.Core.Web.WebService
         }
 
         /// <summary>
-        /// Queues the action, to be sent with the others in one LogBulkEvents every BULK_INTERVAL, or
-        /// at once by FireBulkEvents or Shutdown. An action that doesn't support bulking is performed at once instead.
+        /// Queues the action, to be sent with the others in one LogBulkEvents every BULK_INTERVAL,
+        /// or at once by FireBulkEvents or Shutdown. An action that doesn't support bulking is
+        /// performed at once instead.
         /// </summary>
         public void ExecuteBulk()
         {
