@@ -532,9 +532,23 @@ namespace Galvitix.Core.Cache
                 m_items.Remove(url);
                 m_orderedItems.Remove(url);
 
+                try
+                {
+                    FileInfo fileToDelete = new FileInfo(imagePath);
+                    fileToDelete.Attributes = FileAttributes.Normal;
+                    m_serializer.Data.CacheSize -= fileToDelete.Length;
+                }
+                catch (Exception ex)
+                {
+                    if (Log.Error())
+                    {
+                        Log.Error("DeleteImage: Couldn't reset attributes or get file size", ex);
+                    }
+                }
+
                 lock (m_lockDeleteItems)
                 {
-                    // CacheSize is not reduced here, unlike in eviction.
+                    // CacheSize is reduced above, as in eviction.
                     m_itemsToDelete.Add(imagePath);
                     m_hasItemsToDelete.Set();
                 }
