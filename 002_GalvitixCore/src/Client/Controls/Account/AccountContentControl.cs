@@ -98,6 +98,7 @@ namespace Galvitix.Core.Client.Controls.Account {
         private UIElement linkHere;
         private UIElement linkRefreshCaptcha;
         private UIElement spinner;
+        private bool busy;
         #endregion
 
 
@@ -163,10 +164,10 @@ namespace Galvitix.Core.Client.Controls.Account {
         #region Event Handlers
 
         /// <summary>
-        /// Any key other than Enter is ignored. Submit is not gated on the busy state here.
+        /// Any key other than Enter is ignored, and so is Enter while the control is busy.
         /// </summary>
         private void AccountContentControl_KeyDown(object sender, KeyEventArgs e) {
-            if(e.Key != Key.Enter) {
+            if(e.Key != Key.Enter || busy) {
                 return;
             }
             Submit();
@@ -423,6 +424,7 @@ namespace Galvitix.Core.Client.Controls.Account {
         /// Collapsed, keeps their layout slot, so the row does not shift when they toggle.
         /// </summary>
         protected virtual void SetIsBusy(bool isBusy) {
+            busy = isBusy;
             if(btnSubmit != null) {
                 btnSubmit.Visibility = isBusy
                     ? Visibility.Hidden
