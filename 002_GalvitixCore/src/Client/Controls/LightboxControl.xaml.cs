@@ -229,7 +229,7 @@ namespace Galvitix.Core.Client.Controls
 
         /// <summary>
         /// Scrolling by the negated wheel delta moves the list down when the wheel turns toward the
-        /// user; the event is not marked handled.
+        /// user; the event is marked handled.
         /// </summary>
         private void lbPictures_PreviewMouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e)
         {
@@ -237,6 +237,7 @@ namespace Galvitix.Core.Client.Controls
             // This fix causes the ScrollViewer to always handles it, so it can't be cought by
             // the scroller that's hosting it (in the center panel)
             scrollViewer.ScrollToVerticalOffset(scrollViewer.VerticalOffset - e.Delta);
+            e.Handled = true;
         }
 
         #endregion
