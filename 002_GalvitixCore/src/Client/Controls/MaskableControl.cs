@@ -62,6 +62,17 @@ namespace Galvitix.Core.Client.Controls {
 
         public virtual void Dispose() {
             m_controls.Remove(m_guid);
+            if (m_maskingStack.Contains(m_guid)) {
+                Guid[] remaining = m_maskingStack.ToArray();
+                m_maskingStack.Clear();
+                for (int i = remaining.Length - 1; i >= 0; i--) {
+                    if (!remaining[i].Equals(m_guid))
+                        m_maskingStack.Push(remaining[i]);
+                }
+                // Re-apply the mask state of whichever control is now on top, or clear all masks.
+                m_maskingStack.Push(m_guid);
+                UnmaskOtherControls();
+            }
         }
     }
 }
