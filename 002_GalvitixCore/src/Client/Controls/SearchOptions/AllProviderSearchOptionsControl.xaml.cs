@@ -76,8 +76,7 @@ namespace Galvitix.Core.Client.Controls.SearchOptions
 
                 if (SearchPreset != AllProviderSearchPreset.Custom)
                 {
-                    m_providers = AllProviderSearchPresetFactory.GetProviderSettings(SearchPreset);
-                    searchOptions.Providers = m_providers;
+                    searchOptions.Providers = AllProviderSearchPresetFactory.GetProviderSettings(SearchPreset);
                 }
                 else
                 {
@@ -98,7 +97,7 @@ namespace Galvitix.Core.Client.Controls.SearchOptions
                 // provider type.
                 if (m_searchOptionsControl != null)
                 {
-                    m_providers.First(p => p.ProviderType.Equals(m_searchOptionsControlProviderType)).SearchOptions = m_searchOptionsControl.SearchOptions;
+                    searchOptions.Providers.First(p => p.ProviderType.Equals(m_searchOptionsControlProviderType)).SearchOptions = m_searchOptionsControl.SearchOptions;
                 }
                 
                 return searchOptions;
