@@ -76,6 +76,7 @@ namespace Galvitix.Core.Client.Controls.SearchOptions
             if (Search != null)
             {
                 Search();
+                e.Handled = true;
             }
         }
     }
