@@ -21,8 +21,8 @@ namespace Galvitix.Core.Client.Controls
     internal partial class SizesControl
     {
         /// <summary>
-        /// Raised with the size of a clicked button, or with the size passed to ChangeSizeManually
-        /// when it changes the selection.
+        /// Raised with the size of a clicked button, or with the non-null size passed to
+        /// ChangeSizeManually when it changes the selection.
         /// </summary>
         public event Action<Size> SizeSelected;
         
@@ -158,7 +158,7 @@ namespace Galvitix.Core.Client.Controls
             }
 
             SelectedSize = size;
-            if (SizeSelected != null)
+            if (size.HasValue && SizeSelected != null)
             {
                 SizeSelected(size.Value);
             }
