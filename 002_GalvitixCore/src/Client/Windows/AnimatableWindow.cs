@@ -60,8 +60,6 @@ namespace Galvitix.Core.Client.Windows
 
         new public void ShowDialog()
         {
-            Visibility = Visibility.Visible;
-
             if (IsAnimated)
             {
                 // ShowDialog blocks, so the fade starts before the call instead of waiting for
