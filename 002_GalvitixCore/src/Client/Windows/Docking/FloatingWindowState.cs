@@ -145,7 +145,18 @@ namespace Galvitix.Core.Client.Windows.Docking
         /// <returns>Hashcode of this state instance.</returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + Top.GetHashCode();
+                hash = hash * 31 + Left.GetHashCode();
+                hash = hash * 31 + Width.GetHashCode();
+                hash = hash * 31 + Height.GetHashCode();
+                hash = hash * 31 + Topmost.GetHashCode();
+                hash = hash * 31 + ShowInAltTab.GetHashCode();
+                hash = hash * 31 + ShowInTaskbar.GetHashCode();
+                return hash;
+            }
         }
     }
 }
