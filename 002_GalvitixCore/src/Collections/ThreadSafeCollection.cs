@@ -48,6 +48,32 @@ namespace Galvitix.Core.Collections
 
         }
 
+        protected override void ClearItems()
+        {
+            lock (m_lockCollectionChanging)
+            {
+                // Unsubscribe from changes of all objects
+                foreach (var item in Items)
+                {
+                    item.ObjectChanged -= Item_ObjectChanged;
+                }
+
+                base.ClearItems();
+            }
+        }
+
+        protected override void SetItem(int index, T item)
+        {
+            lock (m_lockCollectionChanging)
+            {
+                // Move the subscription from the replaced object to the new one
+                this[index].ObjectChanged -= Item_ObjectChanged;
+                item.ObjectChanged += Item_ObjectChanged;
+
+                base.SetItem(index, item);
+            }
+        }
+
         // Since subscribing cannot be done on different threads, expose the lock object to use outside the
         // collection
         public object SyncRoot
