@@ -605,11 +605,11 @@ namespace Galvitix.Core.Controllers.Controls {
                 m_searchControl.BackButtonEnabled = !searchHistory.IsFirst;
                 m_searchControl.ForwardButtonEnabled = !searchHistory.IsLast;
 
-                // The search runs before the provider switch. SetProviderType is called with
+                // The provider switch runs before the search. SetProviderType is called with
                 // search false, so it does not start a second search or clear the restored one.
-                Search(searchManager.ExampleSearchOptions, true, searchManager);
-                
                 SetProviderType(searchManager.ProviderType, false);
+
+                Search(searchManager.ExampleSearchOptions, true, searchManager);
                 // The detach keeps the query assignment from starting a new search. Without it the
                 // restored entry would be replaced by a fresh one.
                 m_searchControl.Search -= SearchControl_Search;
@@ -1094,7 +1094,9 @@ namespace Galvitix.Core.Controllers.Controls {
                 }
                 searchOptions.Query = files2;
 
+                m_searchControl.Search -= SearchControl_Search;
                 m_searchControl.Query = files2;
+                m_searchControl.Search += SearchControl_Search;
             }
 
             m_searchOptionsController.SearchOptions = searchOptions;
