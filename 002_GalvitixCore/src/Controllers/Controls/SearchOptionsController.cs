@@ -438,7 +438,7 @@ namespace Galvitix.Core.Controllers.Controls
                 {
                     m_searchOptions.Add(m_providerType, null);
                 }
-                else
+                else if (m_searchOptions[m_providerType] != null)
                 {
                     blankSearchOptions = m_searchOptions[m_providerType].CopyIndependentOptions(blankSearchOptions);
                 }
