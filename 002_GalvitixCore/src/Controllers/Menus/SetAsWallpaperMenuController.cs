@@ -61,6 +61,8 @@ namespace Galvitix.Core.Controllers.Menus
                 // If not local that's a temp file, we have to copy it otherwise cleaning/disk full/any temp action can break the wallpaper
                 if (!m_picture.IsLocal)
                 {
+                    bitmapFileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Path.GetFileName(m_picture[m_size].LocalUrl));
+
                     if (File.Exists(bitmapFileName))
                     {
                         File.SetAttributes(bitmapFileName, FileAttributes.Normal);
