@@ -219,8 +219,8 @@ namespace Galvitix.Core.Favorites
         }
 
         /// <summary>
-        /// Decrements Count even when Remove finds no picture, so removing a picture the tag lacks
-        /// makes Count drift below the list size.
+        /// Decrements Count only when Remove finds the picture, so Count keeps tracking the list
+        /// size.
         /// </summary>
         private static void RemovePictureFromTag(Tag tag, Picture picture)
         {
@@ -231,8 +231,8 @@ namespace Galvitix.Core.Favorites
                     return;
                 }
 
-                m_tagsToPictures[tag].Remove(picture);
-                m_stringToTags[tag.Name.ToLower()].Count--;
+                if (m_tagsToPictures[tag].Remove(picture))
+                    m_stringToTags[tag.Name.ToLower()].Count--;
 
                 // Delete tag from system if it has no pictures and is not a system tag
                 if (m_tagsToPictures[tag].Count == 0 && !SystemTags.Contains(tag))
