@@ -259,7 +259,7 @@ namespace Galvitix.Core.Pictures
             set
             {
                 m_shortUrl = value;
-                if (!m_shortUrl.StartsWith("http://"))
+                if (m_shortUrl != null && !m_shortUrl.StartsWith("http://") && !m_shortUrl.StartsWith("https://"))
                     m_shortUrl = "http://" + m_shortUrl;
             }
         }
@@ -564,9 +564,8 @@ namespace Galvitix.Core.Pictures
             if (preview == null)
                 return -1;
 
-            // The hash uses the URL with its original casing while Equals ignores case, so equal
-            // pictures whose URLs differ in case can give different hashes.
-            return preview.Url.GetHashCode();
+            // The hash uses the lowercased URL, matching the case-insensitive comparison in Equals.
+            return preview.Url.ToLower().GetHashCode();
         }
 
         #endregion
