@@ -109,9 +109,9 @@ namespace Galvitix.Core.Providers.DeviantArt.Impl
                     string publishDate = publishDateNode.InnerText;
                     publishDate = publishDate.Replace(" PST", string.Empty);
                     publishDate = publishDate.Replace(" PDT", string.Empty);
-                    // Parse uses the current culture, so an unexpected date format throws and
+                    // Parse uses the invariant culture; an unexpected date format throws and
                     // aborts the whole search.
-                    image.PublishDate = System.DateTime.Parse(publishDate);
+                    image.PublishDate = System.DateTime.Parse(publishDate, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if (creditNode != null)
                 {
