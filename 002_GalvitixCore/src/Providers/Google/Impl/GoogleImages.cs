@@ -210,9 +210,9 @@ namespace Galvitix.Core.Providers.Google.Impl
                     // there are more results
                 }
 
-                // Without this stop, an empty first page would leave start at 0 and repeat the
-                // same request forever.
-                if (result.Images.Count == 0)
+                // Without this stop, a page with no images would leave start where it is and
+                // repeat the same request forever.
+                if (matches.Count == 0)
                 {
                     if (Log.Error())
                         Log.Error("Search from GoogleImages returned no actual images, breaking...");
