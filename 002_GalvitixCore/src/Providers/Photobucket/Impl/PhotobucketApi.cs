@@ -340,11 +340,14 @@ namespace Galvitix.Core.Providers.Photobucket.Impl {
 				WebRequest = request
 			};
 
-			request.BeginGetRequestStream(GotRequestStreamForUploadMedia, data);
-			// Blocks the caller until GotRequestStreamForUploadMedia has written the whole
-			// multipart body and set m_done. The response may only be requested once the request
-			// stream is complete.
-			m_done.WaitOne();
+			lock (m_done) {
+				m_done.Reset();
+				request.BeginGetRequestStream(GotRequestStreamForUploadMedia, data);
+				// Blocks the caller until GotRequestStreamForUploadMedia has written the whole
+				// multipart body and set m_done. The response may only be requested once the request
+				// stream is complete.
+				m_done.WaitOne();
+			}
 
 			var state = new UploadResponseState {
 				Request = request,
@@ -375,30 +378,30 @@ namespace Galvitix.Core.Providers.Photobucket.Impl {
 			using (var stream = data.WebRequest.EndGetRequestStream(result)) {
 				var writer = new StreamWriter(stream);
 				writer.WriteLine(BOUNDARY);
-				writer.WriteLine("Content-Disposition: form-data; name=\"type\" {0}", data.Type);
+				writer.WriteLine("Content-Disposition: form-data; name=\"type\"\r\n\r\n{0}", data.Type);
 				writer.WriteLine(BOUNDARY);
-				writer.WriteLine("Content-Disposition: form-data; name=\"title\" {0}", data.Title);
+				writer.WriteLine("Content-Disposition: form-data; name=\"title\"\r\n\r\n{0}", data.Title);
 				writer.WriteLine(BOUNDARY);
-				writer.WriteLine("Content-Disposition: form-data; name=\"description\" {0}", data.Description);
+				writer.WriteLine("Content-Disposition: form-data; name=\"description\"\r\n\r\n{0}", data.Description);
 				writer.WriteLine(BOUNDARY);
-				writer.WriteLine("Content-Disposition: form-data; name=\"scramble\" {0}", data.Scramble);
+				writer.WriteLine("Content-Disposition: form-data; name=\"scramble\"\r\n\r\n{0}", data.Scramble);
 				writer.WriteLine(BOUNDARY);
-				writer.WriteLine("Content-Disposition: form-data; name=\"format\" {0}", "xml");
+				writer.WriteLine("Content-Disposition: form-data; name=\"format\"\r\n\r\n{0}", "xml");
 				writer.WriteLine(BOUNDARY);
-				writer.WriteLine("Content-Disposition: form-data; name=\"degrees\" {0}", data.Degrees);
+				writer.WriteLine("Content-Disposition: form-data; name=\"degrees\"\r\n\r\n{0}", data.Degrees);
 				writer.WriteLine(BOUNDARY);
-				writer.WriteLine("Content-Disposition: form-data; name=\"size\" {0}", data.Size);
+				writer.WriteLine("Content-Disposition: form-data; name=\"size\"\r\n\r\n{0}", data.Size);
 				writer.WriteLine(BOUNDARY);
-				writer.WriteLine("Content-Disposition: form-data; name=\"format\" {0}", "xml");
+				writer.WriteLine("Content-Disposition: form-data; name=\"format\"\r\n\r\n{0}", "xml");
 				writer.WriteLine(BOUNDARY);
-				writer.WriteLine("Content-Disposition: form-data; name=\"uploadfile\"; filename=\"{0}\" Content-Type:{1}", data.FileName, "image/jpg");
+				writer.WriteLine("Content-Disposition: form-data; name=\"uploadfile\"; filename=\"{0}\"\r\nContent-Type: {1}\r\n", data.FileName, "image/jpg");
 				// Flush before writing raw bytes to BaseStream, so buffered header text lands
 				// ahead of the file contents.
 				writer.Flush();
 
 				CopyStream(data.UploadFile, writer.BaseStream);
 
-				writer.WriteLine(BOUNDARY);
+				writer.WriteLine("\r\n" + BOUNDARY + "--");
 
 				writer.Close();
 			}
@@ -419,7 +422,15 @@ namespace Galvitix.Core.Providers.Photobucket.Impl {
 
 		private void GotResponseFromUploadMedia(IAsyncResult result) {
 			var state = result.AsyncState as UploadResponseState;
-			var response = state.Request.EndGetResponse(result) as HttpWebResponse;
+			HttpWebResponse response;
+			try {
+				response = state.Request.EndGetResponse(result) as HttpWebResponse;
+			} catch (WebException ex) {
+				response = ex.Response as HttpWebResponse;
+				if (response == null) {
+					throw;
+				}
+			}
 
 			if (state.Handler != null) {
 				var args = new UploadEventArgs {
@@ -492,7 +503,7 @@ namespace Galvitix.Core.Providers.Photobucket.Impl {
 				Handler = handler
 			};
 
-			var result = request.BeginGetResponse(GetAccessTokenResponse, data);
+			var result = request.BeginGetResponse(r => { if (!r.CompletedSynchronously) { GetAccessTokenResponse(r); } }, data);
 			// Handles completion that finished during BeginGetResponse itself.
 			if (result.CompletedSynchronously) {
 				GetAccessTokenResponse(result);
@@ -524,14 +535,14 @@ namespace Galvitix.Core.Providers.Photobucket.Impl {
 
 			String part = String.Format(CultureInfo.InvariantCulture, "media/{0}/tag", identifier);
 			var queryParameters = new List<QueryParameter>();
-			queryParameters.Add(new QueryParameter("tag", tag));
+			queryParameters.Add(new QueryParameter("tag", Uri.EscapeDataString(tag)));
 			// Invariant culture keeps the decimal point a '.', so 0.5 is never sent as "0,5".
 			queryParameters.Add(new QueryParameter("topleftx", topLeftX.ToString(CultureInfo.InvariantCulture)));
 			queryParameters.Add(new QueryParameter("toplefty", topLeftY.ToString(CultureInfo.InvariantCulture)));
 			queryParameters.Add(new QueryParameter("bottomrightx", bottomRightX.ToString(CultureInfo.InvariantCulture)));
 			queryParameters.Add(new QueryParameter("bottomrighty", bottomRightY.ToString(CultureInfo.InvariantCulture)));
 			if (!String.IsNullOrEmpty(contact)) {
-				queryParameters.Add(new QueryParameter("contact", contact));
+				queryParameters.Add(new QueryParameter("contact", Uri.EscapeDataString(contact)));
 			}
 
 			if (tagUrl != null) {
@@ -549,7 +560,7 @@ namespace Galvitix.Core.Providers.Photobucket.Impl {
 
 		private void AddMediaTagResponse(IAsyncResult result) {
 			HttpWebRequest request = result.AsyncState as HttpWebRequest;
-			request.EndGetResponse(result);
+			request.EndGetResponse(result).Close();
 		}
 
 		public WebClient Search(String identifier, Int32 number, Int32 perPage, Int32 page, Int32 offset, Int32 secondaryPerPage, PhotobucketResultType type, Boolean recentFirst, EventHandler<SearchCompletedEventArgs> handler) {
@@ -670,13 +681,13 @@ namespace Galvitix.Core.Providers.Photobucket.Impl {
 			// The handler runs when the download completes, on whatever context WebClient raises
 			// the event.
 			client.DownloadStringCompleted += (sender, args) => {
-				var xdoc = XDocument.Parse(args.Result);
-				var content = xdoc.Descendants("content").First();
+				var xdoc = args.Error == null ? XDocument.Parse(args.Result) : null;
+				var content = xdoc == null ? null : xdoc.Descendants("content").First();
 
 				var eventArgs = new SearchGroupAlbumsEventArgs {
 					StatusDescription = args.Error == null ? null : args.Error.Message,
 					Succeeded = args.Error == null,
-					Groups = from media in content.Descendants("groups")
+					Groups = content == null ? Enumerable.Empty<PhotobucketGroup>() : from media in content.Descendants("groups")
 							 select new PhotobucketGroup {
 								 Id = int.Parse(media.Element("id").Value, NumberStyles.Integer, CultureInfo.InvariantCulture),
 								 Name = media.Element("name").Value,
@@ -904,7 +915,7 @@ namespace Galvitix.Core.Providers.Photobucket.Impl {
 				state.Request.ContentType = "text/xml";
 			}
 
-			var result = state.Request.BeginGetResponse(Pong, state);
+			var result = state.Request.BeginGetResponse(r => { if (!r.CompletedSynchronously) { Pong(r); } }, state);
 			// Handles completion that finished during BeginGetResponse itself. In this path the
 			// response is passed on without being closed here.
 			if (result.CompletedSynchronously) {
@@ -1018,9 +1029,11 @@ namespace Galvitix.Core.Providers.Photobucket.Impl {
 							switch (pair[0]) {
 								case "oauth_token":
 									args.OAuthToken = pair[1];
+									this.OAuthToken = pair[1];
 									break;
 								case "oauth_token_secret":
 									args.OAuthTokenSecret = pair[1];
+									OAuthTokenSecret = pair[1];
 									break;
 								case "username":
 									args.UserName = pair[1];
@@ -1066,16 +1079,21 @@ namespace Galvitix.Core.Providers.Photobucket.Impl {
 							String response1 = reader.ReadToEnd();
 							// The body is form-encoded, as in
 							// "oauth_token=a&oauth_token_secret=b&x=y". There the prefix starts at
-							// 14, the secret at 33 and the next '&' at 34, giving "b". This
-							// parsing expects another pair to follow the secret.
+							// 14, the secret at 33 and the next '&' at 34, giving "b". When the
+							// secret is the last pair, it runs to the end of the body.
 							String tokenSecretPrefix = "oauth_token_secret=";
 
 							var tokenSecretStartIndex = response1.IndexOf(tokenSecretPrefix, StringComparison.OrdinalIgnoreCase);
-							var tokenSecretEndIndex = response1.IndexOf('&', tokenSecretStartIndex);
-							var tokenSecret = response1.Substring(tokenSecretStartIndex + tokenSecretPrefix.Length, tokenSecretEndIndex - tokenSecretStartIndex - tokenSecretPrefix.Length);
-							// Persisted through the static property so later calls, such as
-							// GetAccessToken and upload, can sign with it.
-							OAuthTokenSecret = tokenSecret;
+							if (tokenSecretStartIndex >= 0) {
+								var tokenSecretEndIndex = response1.IndexOf('&', tokenSecretStartIndex);
+								if (tokenSecretEndIndex < 0) {
+									tokenSecretEndIndex = response1.Length;
+								}
+								var tokenSecret = response1.Substring(tokenSecretStartIndex + tokenSecretPrefix.Length, tokenSecretEndIndex - tokenSecretStartIndex - tokenSecretPrefix.Length);
+								// Persisted through the static property so later calls, such as
+								// GetAccessToken and upload, can sign with it.
+								OAuthTokenSecret = tokenSecret;
+							}
 						}
 					}
 				}
