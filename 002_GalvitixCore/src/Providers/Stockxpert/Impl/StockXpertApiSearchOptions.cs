@@ -47,7 +47,7 @@ namespace Galvitix.Core.Providers.Stockxpert.Impl
         /// </returns>
         public override string ToString()
         {
-            return string.Format(REQUEST_URI_FORMAT, Query,
+            return string.Format(REQUEST_URI_FORMAT, Uri.EscapeDataString(Query ?? string.Empty),
                 EnumUtil.EnumToLowerString(Type),
                 EnumUtil.EnumToLowerString(SortBy),
                 EnumUtil.EnumToLowerString(Order),
