@@ -25,6 +25,7 @@ namespace Galvitix.Core.Serialization
 			XmlSerializer serializer = new XmlSerializer(typeof(T));
 			if (reader.IsEmptyElement)
 			{
+				reader.Read();
 				return;
 			}
 			reader.Read();
