@@ -103,7 +103,7 @@ namespace Galvitix.Core.Utils
 			FileStream fsIn = new FileStream(fileIn,  
 				FileMode.Open, FileAccess.Read); 
 			FileStream fsOut = new FileStream(fileOut,  
-				FileMode.OpenOrCreate, FileAccess.Write); 
+				FileMode.Create, FileAccess.Write); 
 
 			// Then we are going to derive a Key and an IV from the 
 			// Password and create an algorithm 
@@ -275,7 +275,7 @@ namespace Galvitix.Core.Utils
 			FileStream fsIn = new FileStream(fileIn,  
 				FileMode.Open, FileAccess.Read); 
 			FileStream fsOut = new FileStream(fileOut,  
-				FileMode.OpenOrCreate, FileAccess.Write); 
+				FileMode.Create, FileAccess.Write); 
 
 			// Then we are going to derive a Key and an IV from  
 			// the Password and create an algorithm 
