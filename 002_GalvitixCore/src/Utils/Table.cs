@@ -96,6 +96,24 @@ namespace Galvitix.Core.Utils
                 }
             }
 
+            // widen the last column so the name row fits inside the border
+            if (Name != null)
+            {
+                if (columnWidths.Count == 0)
+                {
+                    columnWidths.Add(0);
+                }
+                int spannedWidth = columnWidths.Count - 1;
+                foreach (int columnWidth in columnWidths)
+                {
+                    spannedWidth += columnWidth;
+                }
+                if (spannedWidth < Name.Length)
+                {
+                    columnWidths[columnWidths.Count - 1] += Name.Length - spannedWidth;
+                }
+            }
+
             // print table
             StringBuilder table = new StringBuilder();
             // The name row's top line and the rows' separators are built from the same width list,
@@ -115,8 +133,8 @@ namespace Galvitix.Core.Utils
                     tableNameLength += columnWidth;
                 }
                 // Add one for each inner border the name row spans. For widths 3 and 5 the name
-                // field is 3 + 5 + 1 = 9 characters wide. If the name is longer than that, this
-                // row comes out wider than the border.
+                // field is 3 + 5 + 1 = 9 characters wide. The last column was widened above so the
+                // name always fits.
                 tableNameLength += columnWidths.Count - 1;
                 table.Append(GetCenteredRowString(new List<object>() { Name }, new List<int>() { tableNameLength }));
                 table.AppendLine();
@@ -195,8 +213,7 @@ namespace Galvitix.Core.Utils
                     // to put on each side to straighten out numbers
                     int remainder;
                     // This is negative only if the text is wider than the width, which the width
-                    // pass in ToString prevents for headers. For the name row it can happen, and
-                    // then ConvertToSpaces gets a negative count.
+                    // pass in ToString prevents for headers and the name row.
                     int diffRemainder = System.Math.DivRem(columnWidths[i] - row[i].ToString().Length, 2, out remainder);
                     rowString.Append(StringUtil.ConvertToSpaces(diffRemainder));
                     rowString.Append(row[i]);
