@@ -14,7 +14,7 @@ namespace Galvitix.Core.Utils
         /// <summary>
         /// Email validation regex.
         /// </summary>
-        private static readonly Regex m_emailRegex = new Regex(@"\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+        private static readonly Regex m_emailRegex = new Regex(@"^\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*\z");
 
         /// <summary>
         /// User name validation regex.
