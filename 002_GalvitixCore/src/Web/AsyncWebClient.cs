@@ -31,6 +31,7 @@ namespace Galvitix.Core.Web
                 // An abort counts as cancelled with no error, so handlers can tell a cancel apart
                 // from a failure.
                 e = new AsyncCompletedEventArgs(null, true, userToken);
+                Thread.ResetAbort();
                 if (Log.Debug())
                 {
                     Log.Debug("Successfully aborted thread");
