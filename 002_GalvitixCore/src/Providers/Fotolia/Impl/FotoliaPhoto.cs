@@ -122,7 +122,7 @@ namespace Galvitix.Core.Providers.Fotolia.Impl
 
 			if (rpcStruct.Contains("creation_date"))
 			{
-				CreationDate = DateTime.Parse(rpcStruct["creation_date"].ToString());
+				CreationDate = DateTime.Parse(rpcStruct["creation_date"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 	}

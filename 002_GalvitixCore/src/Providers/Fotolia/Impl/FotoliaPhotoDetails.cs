@@ -49,8 +49,8 @@ namespace Galvitix.Core.Providers.Fotolia.Impl
             Views = (int)rpcStruct["nb_views"];
             Downloads = (int)rpcStruct["nb_downloads"];
 
-            // Parsed in the current culture; an unparseable date throws FormatException.
-            CreationDate = DateTime.Parse(rpcStruct["creation_date"].ToString());
+            // Parsed in the invariant culture; an unparseable date throws FormatException.
+            CreationDate = DateTime.Parse(rpcStruct["creation_date"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
             IDictionary licenses = rpcStruct["licenses_details"] as IDictionary;
             // Without a licenses_details struct, the photo keeps an empty license map.

@@ -90,7 +90,7 @@ namespace Galvitix.Core.Providers.SmugMug.Impl
                 {
                     // DateTime.Parse throws on a date it cannot read, and that ends the whole
                     // search.
-                    image.PublishDate = DateTime.Parse(pubDateNode.InnerText);
+                    image.PublishDate = DateTime.Parse(pubDateNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if (copyrightNode != null)
                 {
