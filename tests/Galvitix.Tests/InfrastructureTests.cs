@@ -54,8 +54,18 @@ namespace Galvitix.Tests
             Assert.False(cache.TryGetImage(failedUrl, out cachePath));
             Assert.False(File.Exists(failedPath));
 
+            long size = SavedCacheSize(cache);
             cache.DeleteImage(url);
             Assert.False(cache.TryGetImage(url, out cachePath));
+            Assert.Equal(size - 3, SavedCacheSize(cache));
+        }
+
+        private static long SavedCacheSize(CacheManager cache)
+        {
+            cache.SaveSettings();
+            var saved = new XmlSerializer<CacheManagerSettings>(Core.Utils.FileUtil.ThumbnailCacheFile);
+            saved.Load();
+            return saved.Data.CacheSize;
         }
 
         /// <summary>
@@ -67,6 +77,7 @@ namespace Galvitix.Tests
         {
             Assert.Equal(ErrorCode.None, ValidationUtil.ValidateEmail("ann@pictures.example"));
             Assert.Equal(ErrorCode.EmailBadFormat, ValidationUtil.ValidateEmail("ann.pictures.example"));
+            Assert.Equal(ErrorCode.EmailBadFormat, ValidationUtil.ValidateEmail("ann@pictures.example, bob"));
             Assert.Equal(ErrorCode.EmailEmpty, ValidationUtil.ValidateEmail(" "));
             Assert.Equal(ErrorCode.RealNameEmpty, ValidationUtil.ValidateRealName(""));
             Assert.Equal(ErrorCode.PasswordsDontMatch, ValidationUtil.ValidatePassword("abc", "abd"));

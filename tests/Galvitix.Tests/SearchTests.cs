@@ -115,6 +115,8 @@ namespace Galvitix.Tests
 
                 Assert.Equal(new[] { "All Tags", "Red", "Spring" }, FavoritesManager.Tags.Select(tag => tag.Name));
                 Assert.Equal(new[] { rose, tulip }, FavoritesManager.GetTagPictures("spring"));
+                FavoritesManager.UntagPicture(new Tag("Red"), tulip, false);
+                Assert.Equal(new[] { 2, 1, 2 }, FavoritesManager.Tags.Select(tag => tag.Count));
 
                 FavoritesManager.UntagPicture(new Tag("Red"), rose, false);
                 FavoritesManager.RemoveTag(FavoritesManager.AllTags);

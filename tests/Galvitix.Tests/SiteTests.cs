@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using FlickrNet;
 using Galvitix.Core.Providers;
@@ -62,6 +63,24 @@ namespace Galvitix.Tests
             return Catalogue.ImageUrl(host, m_flowers[index], size);
         }
 
+        /// <summary>
+        /// Searches as on a machine set to Thai, whose day names and calendar years differ from
+        /// the sites' dates.
+        /// </summary>
+        private static T InThai<T>(System.Func<T> search)
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                return search();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
         [Fact]
         public void GoogleReadsItsPagesWithTheRegexesTheWebServiceHandsOut()
         {
@@ -112,7 +131,7 @@ namespace Galvitix.Tests
             IList<DeviantArtImage> Search(string query, int start) =>
                 new DeviantArtFeed().Search(new DeviantArtSearchOptions { Query = query, StartIndex = start }.ToDeviantArtFeedSearchOptions());
 
-            IList<DeviantArtImage> first = Search("flower", 0);
+            IList<DeviantArtImage> first = InThai(() => Search("flower", 0));
 
             Assert.Equal(Titles(0, 60), first.Select(image => image.Title));
             Assert.Equal(m_flowers[0].Owner, first[0].Author);
@@ -127,7 +146,7 @@ namespace Galvitix.Tests
             IList<SmugMugImage> Search(string query, int start) =>
                 new SmugMugFeed().Search(new SmugMugFeedSearchOptions(query) { Count = 10, StartIndex = start + 1 });
 
-            IList<SmugMugImage> first = Search("flower", 0);
+            IList<SmugMugImage> first = InThai(() => Search("flower", 0));
 
             Assert.Equal(Titles(0, 10), first.Select(image => image.Title));
             Assert.Equal(m_flowers[0].Owner, first[0].Author);
@@ -249,12 +268,13 @@ namespace Galvitix.Tests
             FotoliaSearchResult Search(string query, int start) =>
                 new FotoliaApi("key").Search(new FotoliaSearchOptions { Query = query, StartIndex = start, Count = 10 }.ToFotoliaApiSearchOptions());
 
-            FotoliaSearchResult first = Search("flower", 0);
+            FotoliaSearchResult first = InThai(() => Search("flower", 0));
 
             Assert.Equal(Titles(0, 10).OrderBy(title => title), first.Photos.Select(photo => photo.Title).OrderBy(title => title));
             FotoliaPhoto rose = first.Photos.Single(photo => photo.Id == m_flowers[0].Id);
             Assert.Equal(Url("static.fotolia.com", 0, m_flowers[0].Fit(400)), rose.LargeThumbnail.Url);
             Assert.Equal(3, rose.Licenses.Count);
+            Assert.Equal(m_flowers[0].Taken, rose.CreationDate);
             Assert.Equal(m_flowers.Count, first.TotalResults);
             Assert.Equal(Titles(10, 10).OrderBy(title => title), Search("flower", 10).Photos.Select(photo => photo.Title).OrderBy(title => title));
             Assert.Empty(Search(NO_MATCH, 0).Photos);
