@@ -63,8 +63,12 @@ namespace Galvitix.Core.Client.Shell
         [DllImport("user32.dll", EntryPoint = "GetWindowPlacement")]
         private static extern bool NativeGetWindowPlacement(IntPtr hwnd, ref WINDOWPLACEMENT placement);
 
+        /// <summary>
+        /// Windows' default handling of a message; for a hit test, the code a window's own hit
+        /// test starts from.
+        /// </summary>
         [DllImport("user32.dll")]
-        private static extern IntPtr DefWindowProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam);
+        public static extern IntPtr DefWindowProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam);
 
         [DllImport("user32.dll")]
         private static extern IntPtr MonitorFromWindow(IntPtr hwnd, int flags);
@@ -81,15 +85,6 @@ namespace Galvitix.Core.Client.Shell
             var placement = new WINDOWPLACEMENT { Length = Marshal.SizeOf(typeof(WINDOWPLACEMENT)) };
             NativeGetWindowPlacement(hwnd, ref placement);
             return placement;
-        }
-
-        /// <summary>
-        /// The hit-test code Windows itself gives the message, which a window's own hit test
-        /// starts from.
-        /// </summary>
-        public static int SendNotifyMessage(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam)
-        {
-            return DefWindowProc(hwnd, msg, wParam, lParam).ToInt32();
         }
 
         /// <summary>

@@ -361,7 +361,7 @@ namespace Galvitix.Core.Client.Windows
         /// </summary>
         protected virtual IntPtr HandleNcHitTest(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
-            var positionWithoutAdjustment = (MousePositionCodes)ShellApi.SendNotifyMessage(hwnd, msg, wParam, lParam);
+            var positionWithoutAdjustment = (MousePositionCodes)ShellApi.DefWindowProc(hwnd, msg, wParam, lParam).ToInt32();
             if (this.AllowsTransparency && positionWithoutAdjustment == MousePositionCodes.HTCLIENT)
             {
                 if (this.ResizeMode == ResizeMode.CanResize || this.ResizeMode == ResizeMode.CanResizeWithGrip)
