@@ -7,10 +7,6 @@ namespace Galvitix.Core.Utils {
 		private static readonly Dictionary<Enum, string> m_enums = new Dictionary<Enum, string>();
 
 		public static string EnumToString(this Enum value) {
-			lock (m_lock) {
-				if (m_enums.ContainsKey(value)) return m_enums[value];
-			}
-
 			string result;
 			lock (m_lock) {
 				if (!m_enums.ContainsKey(value)) m_enums.Add(value, value.ToString());
