@@ -258,14 +258,14 @@ namespace Galvitix.Core.Client.Controls
                 m_wrapPanel = (WrapPanel)VisualTreeHelper.GetChild(virtualizingPanel, 0);
             }
 
-            // This is the number of rows the pictures need. With 5 columns, 7 pictures need
-            // ceil(1.4) = 2 rows. That is fewer than 3 visible rows, so the panel aligns to Top.
-            // With 15 pictures it needs 3 rows, so it aligns to Center.
             if (m_columns <= 0)
             {
                 return;
             }
 
+            // This is the number of rows the pictures need. With 5 columns, 7 pictures need
+            // ceil(1.4) = 2 rows. That is fewer than 3 visible rows, so the panel aligns to Top.
+            // With 15 pictures it needs 3 rows, so it aligns to Center.
             decimal div = new decimal((double)pictures.Count / m_columns);
             decimal ceil = Math.Ceiling(div);
             m_wrapPanel.VerticalAlignment = ceil >= m_rows ? VerticalAlignment.Center : VerticalAlignment.Top;
