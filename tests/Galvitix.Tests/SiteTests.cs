@@ -174,6 +174,8 @@ namespace Galvitix.Tests
             Assert.Equal(m_flowers.Count, first.TotalResults);
             Assert.Equal(Titles(10, 10), Search("flower", 2).Images.Select(image => image.Title));
             Assert.Empty(Search(NO_MATCH, 1).Images);
+            // The account's name and password travel in the query, so only over https.
+            Assert.StartsWith("https://", new DreamstimeApiSearchOptions().ToString());
         }
 
         [Fact]

@@ -7,7 +7,7 @@ namespace Galvitix.Core.Providers.Dreamstime.Impl
     {
         #region Public Instance Properties
 
-        private const string REQUEST_URI_FORMAT = @"http://www.dreamstime.com/api2008.xml?username={0}&password={1}&type=get&request=search&srh_field={2}&pg={3}&ipp={4}";
+        private const string REQUEST_URI_FORMAT = @"https://www.dreamstime.com/api2008.xml?username={0}&password={1}&type=get&request=search&srh_field={2}&pg={3}&ipp={4}";
         private const string EXCLUDE_QUERY_FORMAT = @"s_exc={0}";
         private const string ORDER_BY_DOWNLOAD = @"orderby=downloads";
         private const string SEARCH_MODE_ANY = @"s_sm=any";
