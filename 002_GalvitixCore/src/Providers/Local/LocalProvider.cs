@@ -212,7 +212,7 @@ namespace Galvitix.Core.Providers.Local
         /// <summary>
         /// This walks the tree depth first and returns each folder after its subfolders. Hidden and
         /// System subfolders are skipped along with everything under them. If a folder cannot be
-        /// listed, the error is logged and that folder is still included, but not its children.
+        /// listed, the error is logged and that folder is left out, as its files cannot be listed either.
         /// </summary>
         private static List<DirectoryInfo> GetFolders(DirectoryInfo directory)
         {
@@ -235,6 +235,8 @@ namespace Galvitix.Core.Providers.Local
                 {
                     Log.Error("Exception caught while trying to get folders tree", e);
                 }
+
+                return directories;
             }
 
             directories.Add(directory);
