@@ -572,14 +572,14 @@ namespace Galvitix.Core.Search
         {
             if (m_isDisposed) { return; }
             ProviderSearchOptions checkedOptions;
-            if (m_lastRequestedSearchOptions == null)
-            {
-                return;
-            }
 
             // The field is read once, so a concurrent Cancel setting it to null does not affect
             // this pass.
             checkedOptions = m_lastRequestedSearchOptions;
+            if (checkedOptions == null)
+            {
+                return;
+            }
             bool areThereMoreResults;
             List<KeyValuePair<int, Picture>> range;
             List<Picture> rangeValues;
